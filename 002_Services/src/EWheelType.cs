@@ -1,0 +1,85 @@
+/// <summary>
+/// Same scheme as EPaintJobType: value n from 1 to 63 carries 2 to the power n-1 as the second
+/// attribute argument. For example, police_car_wheel_2 = 33 carries 4294967296 = 2^32. Names sort
+/// as text, so jeep_wheel_scooter_2 = 28 precedes jeep_wheel_scooter = 29.
+/// </summary>
+public enum EWheelType
+{
+	/// <summary>
+	/// default_value is 0 in both arguments and sets no bit.
+	/// </summary>
+	[MultipleWordsFlagEnum(0, 0)] default_value = 0,
+	[MultipleWordsFlagEnum(0, 1)] btr_silver_jeep_wheel = 1,
+	[MultipleWordsFlagEnum(0, 2)] btr_black_wheel = 2,
+	[MultipleWordsFlagEnum(0, 4)] btr_camo = 3,
+	[MultipleWordsFlagEnum(0, 8)] btr_rusted_wheel = 4,
+	[MultipleWordsFlagEnum(0, 16)] btr_wheel_avalanche = 5,
+	[MultipleWordsFlagEnum(0, 32)] btr_wheel_buggy = 6,
+	[MultipleWordsFlagEnum(0, 64)] btr_wheel_jeep_2 = 7,
+	[MultipleWordsFlagEnum(0, 128)] btr_wheel_mirage = 8,
+	[MultipleWordsFlagEnum(0, 256)] btr_wheel_quad = 9,
+	[MultipleWordsFlagEnum(0, 512)] btr_vip_wheel = 10,
+	[MultipleWordsFlagEnum(0, 1024)] buggy_wheel_0 = 11,
+	[MultipleWordsFlagEnum(0, 2048)] buggy_wheel_1 = 12,
+	[MultipleWordsFlagEnum(0, 4096)] buggy_wheel_2 = 13,
+	[MultipleWordsFlagEnum(0, 8192)] buggy_wheel_3 = 14,
+	[MultipleWordsFlagEnum(0, 16384)] buggy_wheel_btr = 15,
+	[MultipleWordsFlagEnum(0, 32768)] buggy_wheel_jeep = 16,
+	[MultipleWordsFlagEnum(0, 65536)] buggy_wheel_quad = 17,
+	[MultipleWordsFlagEnum(0, 131072)] buggy_wheel_scooter = 18,
+	[MultipleWordsFlagEnum(0, 262144)] buggy_wheel_vip = 19,
+	[MultipleWordsFlagEnum(0, 524288)] jeep_wheel_0 = 20,
+	[MultipleWordsFlagEnum(0, 1048576)] jeep_wheel_1 = 21,
+	[MultipleWordsFlagEnum(0, 2097152)] jeep_wheel_2 = 22,
+	[MultipleWordsFlagEnum(0, 4194304)] jeep_wheel_3 = 23,
+	[MultipleWordsFlagEnum(0, 8388608)] jeep_wheel_btr = 24,
+	[MultipleWordsFlagEnum(0, 16777216)] jeep_wheel_buggy = 25,
+	[MultipleWordsFlagEnum(0, 33554432)] jeep_wheel_mad_max = 26,
+	[MultipleWordsFlagEnum(0, 67108864)] jeep_wheel_quad = 27,
+	[MultipleWordsFlagEnum(0, 134217728)] jeep_wheel_scooter_2 = 28,
+	[MultipleWordsFlagEnum(0, 268435456)] jeep_wheel_scooter = 29,
+	[MultipleWordsFlagEnum(0, 536870912)] jeep_wheel_vip = 30,
+	[MultipleWordsFlagEnum(0, 1073741824)] police_car_wheel_0 = 31,
+	[MultipleWordsFlagEnum(0, 2147483648)] police_car_wheel_1 = 32,
+	[MultipleWordsFlagEnum(0, 4294967296)] police_car_wheel_2 = 33,
+	[MultipleWordsFlagEnum(0, 8589934592)] police_car_wheel_3 = 34,
+	[MultipleWordsFlagEnum(0, 17179869184)] police_car_wheel_4 = 35,
+	[MultipleWordsFlagEnum(0, 34359738368)] police_car_wheel_5 = 36,
+	[MultipleWordsFlagEnum(0, 68719476736)] police_car_wheel_6 = 37,
+	[MultipleWordsFlagEnum(0, 137438953472)] police_car_wheel_buggy = 38,
+	[MultipleWordsFlagEnum(0, 274877906944)] police_car_wheel_jeep = 39,
+	[MultipleWordsFlagEnum(0, 549755813888)] police_car_wheel_quad = 40,
+	[MultipleWordsFlagEnum(0, 1099511627776)] police_car_wheel_scooter_2 = 41,
+	[MultipleWordsFlagEnum(0, 2199023255552)] police_car_wheel_scooter = 42,
+	[MultipleWordsFlagEnum(0, 4398046511104)] police_car_wheel_vip = 43,
+	[MultipleWordsFlagEnum(0, 8796093022208)] quad_wheel_0 = 44,
+	[MultipleWordsFlagEnum(0, 17592186044416)] quad_wheel_1 = 45,
+	[MultipleWordsFlagEnum(0, 35184372088832)] quad_wheel_2 = 46,
+	[MultipleWordsFlagEnum(0, 70368744177664)] quad_wheel_3 = 47,
+	[MultipleWordsFlagEnum(0, 140737488355328)] quad_wheel_4 = 48,
+	[MultipleWordsFlagEnum(0, 281474976710656)] quad_wheel_5 = 49,
+	[MultipleWordsFlagEnum(0, 562949953421312)] quad_wheel_6 = 50,
+	[MultipleWordsFlagEnum(0, 1125899906842624)] quad_wheel_7 = 51,
+	[MultipleWordsFlagEnum(0, 2251799813685248)] quad_wheel_btr = 52,
+	[MultipleWordsFlagEnum(0, 4503599627370496)] quad_wheel_jeep = 53,
+	[MultipleWordsFlagEnum(0, 9007199254740992)] quad_wheel_scooter = 54,
+	[MultipleWordsFlagEnum(0, 18014398509481984)] quad_wheel_vip = 55,
+	[MultipleWordsFlagEnum(0, 36028797018963968)] scooter_wheel_0 = 56,
+	[MultipleWordsFlagEnum(0, 72057594037927936)] scooter_wheel_1 = 57,
+	[MultipleWordsFlagEnum(0, 144115188075855872)] scooter_wheel_2 = 58,
+	[MultipleWordsFlagEnum(0, 288230376151711744)] scooter_wheel_3 = 59,
+	[MultipleWordsFlagEnum(0, 576460752303423488)] scooter_wheel_4 = 60,
+	[MultipleWordsFlagEnum(0, 1152921504606846976)] scooter_wheel_5 = 61,
+	[MultipleWordsFlagEnum(0, 2305843009213693952)] scooter_wheel_6 = 62,
+	[MultipleWordsFlagEnum(0, 4611686018427387904)] scooter_wheel_7 = 63,
+	/// <summary>
+	/// From 64 on, the second argument is 0 and the first holds 2 to the power n-64. So
+	/// scooter_wheel_buggy = 64 carries 1 and scooter_wheel_vip = 68 carries 16. Bit 2^63 is
+	/// skipped; the next member would take 69 and 32.
+	/// </summary>
+	[MultipleWordsFlagEnum(1, 0)] scooter_wheel_buggy = 64,
+	[MultipleWordsFlagEnum(2, 0)] scooter_wheel_cop_car = 65,
+	[MultipleWordsFlagEnum(4, 0)] scooter_wheel_jeep = 66,
+	[MultipleWordsFlagEnum(8, 0)] scooter_wheel_quad = 67,
+	[MultipleWordsFlagEnum(16, 0)] scooter_wheel_vip = 68,
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public static class GameObjectExtensions
+{
+    #region Methods
+
+    public static void Activate(this GameObject gameObject)
+    {
+        gameObject.SetActive(true);
+    }
+
+    public static void Deactivate(this GameObject gameObject)
+    {
+        gameObject.SetActive(false);
+    }
+
+    #endregion Methods
+}
