@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using GameServer;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -16,6 +18,7 @@ namespace Game.Tests
     public abstract class GameTest : IDisposable
     {
         private readonly string _dataPath;
+        private readonly List<GameServerHost> _servers = new List<GameServerHost>();
 
         protected GameTest()
         {
@@ -28,6 +31,7 @@ namespace Game.Tests
 
         public virtual void Dispose()
         {
+            _servers.ForEach(server => server.Dispose());
             PlayerLoop.Reset();
             try { Directory.Delete(_dataPath, true); } catch (IOException) { }
         }
@@ -59,16 +63,45 @@ namespace Game.Tests
             return condition();
         }
 
-        /// <summary>Runs frames in real time until the condition holds (for work on other threads, like HTTP).</summary>
-        protected static bool RunUntilReal(Func<bool> condition, float maxSeconds = 10f)
+        /// <summary>
+        /// Runs frames of step game seconds every 10 ms of real time until the condition holds or maxSeconds of real
+        /// time pass (for work on other threads, like HTTP).
+        /// </summary>
+        protected static bool RunUntilReal(Func<bool> condition, float maxSeconds = 10f, float step = 0.01f)
         {
             var end = DateTime.UtcNow.AddSeconds(maxSeconds);
             while (!condition() && DateTime.UtcNow < end)
             {
                 System.Threading.Thread.Sleep(10);
-                PlayerLoop.Tick(0.01f);
+                PlayerLoop.Tick(step);
             }
             return condition();
+        }
+
+        /// <summary>Starts the game server stand-in on a free loopback port; stopped with the test.</summary>
+        protected GameServerHost StartServer(string url = null)
+        {
+            var server = new GameServerHost(url ?? GameServerHost.FreeLoopbackUrl());
+            server.Start();
+            _servers.Add(server);
+            return server;
+        }
+
+        /// <summary>The first scene's start pointed at the URL, as the example sets it.</summary>
+        protected static GameLauncher AddLauncher(string url)
+        {
+            var launcher = Add<GameLauncher>();
+            Set(launcher, "_serverUrl", url);
+            Set(launcher, "_checkInternetConnectionUrl", url);
+            return launcher;
+        }
+
+        /// <summary>Starts the game against the server and runs frames until sign-in and the cloud sync finish.</summary>
+        protected static GameLauncher SignIn(GameServerHost server)
+        {
+            var launcher = AddLauncher(server.Url);
+            Assert.True(RunUntilReal(() => launcher.Progress == EAuthorizationProgress.Finish));
+            return launcher;
         }
 
         /// <summary>A new GameObject (active) with the component added.</summary>

@@ -77,7 +77,7 @@ namespace Services.Authorization
                     _networkService.Clear();
 
                     _networkService.SendRequest<AuthorizationResponseMessage>(
-                        "/game/authentication",
+                        RequestUrlConsts.AUTHENTICATION,
                         _authorizationRequestMessage,
                         response =>
                         {

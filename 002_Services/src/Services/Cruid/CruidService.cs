@@ -46,7 +46,7 @@ namespace Services.Cruid
             else
             {
                 _networkService.SendRequest<IntMessage>(
-                    "/game/data/status",
+                    RequestUrlConsts.CRUID_STATUS,
                     new StringMessage {Value = _serverDataKey},
                     (status) =>
                     {
@@ -59,7 +59,7 @@ namespace Services.Cruid
                         else if (_userState.Country == null || _userState.Country.Equals("UNKNOWN", StringComparison.OrdinalIgnoreCase))
                         {
                             _networkService.SendRequest<StringMessage>(
-                                "/game/data/usercountry",null,
+                                RequestUrlConsts.GET_USER_COUNTRY,null,
                                 (msg) =>
                                 {
                                     _userState.Country = msg.Value;
@@ -83,7 +83,7 @@ namespace Services.Cruid
             SetAuthorizationProgress(progressCallback, EAuthorizationProgress.UpdateLocalModel);
             
             // On success the whole local model is replaced and the returned data key is saved.
-            _networkService.SendRequest<UserTransferMessage>("/game/data/get", null, 
+            _networkService.SendRequest<UserTransferMessage>(RequestUrlConsts.CRUID_GET, null, 
                 (msg) =>
                 {
                     var utils = new UserStateDeserializer(_userState);
@@ -122,7 +122,7 @@ namespace Services.Cruid
                 var request = new UserTransferMessage(userStateMessage, _serverDataKey);
 
                 _networkService.SendRequest<BooleanStringMessage>(
-                    "/game/data/set",
+                    RequestUrlConsts.CRUID_SET,
                     request,
                     (msg) =>
                     {

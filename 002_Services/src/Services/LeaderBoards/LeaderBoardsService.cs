@@ -21,7 +21,7 @@ namespace Services.LeaderBoards
 
         public void GetUserRank(Action<ERank, int> action)
         {
-            _networkService.SendRequest<TwoIntMessage>("/game/leaderboards/userrank", null, (message) =>
+            _networkService.SendRequest<TwoIntMessage>(RequestUrlConsts.LEADERBOARDS_USER_RANK, null, (message) =>
             {
                 // The rank is saved to preferences before the caller is told.
                 GamePreferences.Instance.SaveLeaderboardUserRank((ERank) message.Value1, message.Value2);
@@ -41,7 +41,7 @@ namespace Services.LeaderBoards
             }
                 
             // Offset and limit are not sent with this request.
-            _networkService.SendRequest("/game/leaderboards/level", request, callback);
+            _networkService.SendRequest(RequestUrlConsts.LEADERBOARDS_BY_LEVEL, request, callback);
         }
 
         public void GetRankLeaderboard(ELeaderboardTabType tabType, bool vipOnly, int offset, int limit,
@@ -50,13 +50,13 @@ namespace Services.LeaderBoards
             var request = new RankLeaderboardRequestMessage((int) tabType, vipOnly);
             
             // Offset and limit are not sent here either.
-            _networkService.SendRequest("/game/leaderboards/rank", request, callback);
+            _networkService.SendRequest(RequestUrlConsts.LEADERBOARDS_BY_RANK, request, callback);
         }
 
         public void GetLevelRank(ELevel level, Action<ERank> callback)
         {
             IntMessage request = new IntMessage((int) level);
-            _networkService.SendRequest<IntMessage>("/game/leaderboards/ranklevel", request, (msg) => callback.Invoke((ERank)msg.Value));
+            _networkService.SendRequest<IntMessage>(RequestUrlConsts.RANK_BY_LEVEL, request, (msg) => callback.Invoke((ERank)msg.Value));
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using Model.Transport;
 using ProtoBuf;
 using ProtoBuf.Meta;
 using UnityEngine;
@@ -55,6 +54,13 @@ namespace Services.NetworkLayer
         public event Action<long, string> OnHttpError;
 
         public string AccessToken { get; set; }
+
+        /// <summary>
+        /// The game server's base URL and the reachability check URL; the start sets them from its settings.
+        /// </summary>
+        public string ServerUrl { get; set; } = RequestUrlConsts.SERVER_URL;
+
+        public string CheckInternetConnectionUrl { get; set; } = RequestUrlConsts.CHECK_INTERNET_CONNECTION_SERVER_URL;
 
         /// <summary>
         /// Queues only while connected. Offline, the request is dropped: onSuccess gets the default
@@ -123,7 +129,7 @@ namespace Services.NetworkLayer
             {
                 while (true)
                 {
-                    var www = UnityWebRequest.Get("https://www.google.com");
+                    var www = UnityWebRequest.Get(CheckInternetConnectionUrl);
                     yield return www.SendWebRequest();
                     if (!www.isNetworkError)
                     {
@@ -209,7 +215,7 @@ namespace Services.NetworkLayer
 
         private UnityWebRequest PrepareWebRequst(NetworkRequest request)
         {
-            var www = new UnityWebRequest("https://game-server.example" + request.RequestUrl, "POST");
+            var www = new UnityWebRequest(ServerUrl + request.RequestUrl, "POST");
 
             // Without a token, the request is sent with no auth header.
             if (AccessToken != null)

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Chest;
+using static Chest;
 using Model.User;
 using UnityEngine;
 using Type = Chest.Type;

@@ -36,7 +36,7 @@ namespace Services.TimeServices
             
             // When offline or on failure, the default of 180 s is used, so the timer always
             // starts.
-            _networkService.SendRequest<IntMessage>("/game/system/timeouts/commercialbreak", null, message =>
+            _networkService.SendRequest<IntMessage>(RequestUrlConsts.SYSTEM_COMMERCIAL_BREAK_TIMEOUT, null, message =>
             {
                 _timerCoroutine = StartCoroutine(TimerCoroutine(message.Value));
             },
