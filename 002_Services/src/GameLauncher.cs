@@ -43,6 +43,8 @@ public class GameLauncher : MonoBehaviour
         var notificationService = gameObject.AddComponent<LocalNotificationService>();
         notificationService.Initialize(userState);
         notificationService.InitialSetupNotifications();
+        // Analytics reads the ad counters with every event.
+        gameObject.AddComponent<AdManager>();
         AnalyticsTracker.Initialize();
 
         var deviceUid = GamePreferences.Instance.DeviceUID;

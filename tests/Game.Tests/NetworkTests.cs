@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using GameServer;
 using Services.Authorization;
 using Services.Cruid;
 using Services.LeaderBoards;
@@ -155,7 +156,7 @@ namespace Game.Tests
             service.SendRequest<AuthorizationResponseMessage>(RequestUrlConsts.AUTHENTICATION, Request("a"),
                 r => answers.Add("default"), () => answers.Add("error"), () => new AuthorizationResponseMessage());
             service.SendRequest<AuthorizationResponseMessage>(RequestUrlConsts.AUTHENTICATION, Request("b"),
-                r => answers.Add("b"), () => answers.Add("error b"));
+                r => answers.Add("b" + r.UserId), () => answers.Add("error b"));
             Assert.True(RunUntilReal(() => answers.Count == 1));
             Assert.Equal("default", answers[0]);
 
