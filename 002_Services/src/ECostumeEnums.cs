@@ -17,7 +17,7 @@ public enum ECostumeType
 	/// Values are implicit, so inserting a member shifts every later value off its bit. None
 	/// carries no attribute.
 	/// </summary>
-	None = 0,
+	NONE = 0,
 	[MultipleWordsFlagEnum(0, 1)] BatGirl,
 	[MultipleWordsFlagEnum(0, 2)] Batman,
 	[MultipleWordsFlagEnum(0, 4)] CaptainAmerica,

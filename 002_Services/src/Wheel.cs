@@ -25,7 +25,7 @@ public class Wheel : CustomizationItem
 		base.Initialize(back);
 		icon.sprite = wheelSetting._Sprite;
 		// Common wheels are always unlocked regardless of saved preferences.
-		if (wheelSetting._Rarity == ERarityType.Common)
+		if (wheelSetting._Rarity == ItemRarity.COMMON)
 		{
 			isUnlocked = true;
 		}
@@ -43,10 +43,10 @@ public class Wheel : CustomizationItem
 			SetItemLocked();
 			icon.color = new Color(0.25f, 0.25f, 0.25f, 1f);
 		}
-		// Reads the saved wheel for this vehicle's type; None means nothing was saved, so the
+		// Reads the saved wheel for this vehicle's type; default_value means nothing was saved, so the
 		// default wheel counts as chosen and exactly one option starts selected.
 		EWheelType selectedWheelType = GamePreferences.Instance.GetSelectedVehicleWheel(wheelManager.vehicleSpot.vehicle.GetComponent<VehicleUpgradeManager>().VehicleType);
-		if (selectedWheelType == EWheelType.None)
+		if (selectedWheelType == EWheelType.default_value)
 		{
 			selectedWheelType = VehicleWheels.defaultWheel;
 		}

@@ -23,6 +23,8 @@ namespace Game.Tests
         protected GameTest()
         {
             PlayerLoop.Reset();
+            // Analytics starts once per launch; each test is a new launch.
+            typeof(Analytics.Tracker.AnalyticsTracker).GetField("_amplitude", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             _dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(_dataPath);
             Application.persistentDataPath = _dataPath;

@@ -1,0 +1,111 @@
+using System;
+using System.Collections;
+using Analytics.Tracker;
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// Shop VIP daily chest, the VIP counterpart of DailyChest: claimable by VIP players once the
+/// interval since the last claim has passed; everybody else sees it unavailable.
+/// </summary>
+public class VipChest : MonoBehaviour
+{
+    private Coroutine _countDownTimerCoroutine;
+
+    public ChestRevealScreen chestRevealScreen;
+    public ChestDialogue chestDialog;
+    public GameObject unavailableChest;
+    public GameObject availableChest;
+    public Sprite chestClosedIcon;
+    public Sprite chestOpenedIcon;
+    public TextMeshProUGUI timerText;
+    public int hours;
+    public int minutes;
+    public int minCoinReward;
+    public int maxCoinReward;
+    public int minGemReward;
+    public int maxGemReward;
+    public int minFreeGiftCoins;
+    public int maxFreeGiftCoins;
+    public bool shouldShowFreeGift;
+    public Chest.CustomizationReward[] customizationsRewards;
+
+    void OnEnable()
+    {
+        _countDownTimerCoroutine = StartCoroutine(CountDownTimer());
+    }
+
+    void OnDisable()
+    {
+        if (_countDownTimerCoroutine != null)
+        {
+            StopCoroutine(_countDownTimerCoroutine);
+            _countDownTimerCoroutine = null;
+        }
+    }
+
+    IEnumerator CountDownTimer()
+    {
+        yield return new WaitForFixedUpdate();
+        while (true)
+        {
+            timerText.text = GetRemainingTime();
+            yield return new WaitForSeconds(0.1f);
+        }
+    }
+
+    /// <summary>
+    /// No stored claim time counts as claimable, as for the free chest.
+    /// </summary>
+    string GetRemainingTime()
+    {
+        if (!GamePreferences.Instance.UserVip)
+        {
+            SetAvailable(false);
+            return LocalizationService.Instance.GetTextByKey("chest_unavailable");
+        }
+        DateTime? lastClaimTime = GamePreferences.Instance.UserVipChestTime;
+        if (lastClaimTime != null)
+        {
+            TimeSpan timeRemaining = lastClaimTime.Value.Add(new TimeSpan(hours, minutes, 0)).Subtract(DateTime.UtcNow);
+            if (timeRemaining.TotalSeconds > 0)
+            {
+                SetAvailable(false);
+                return timeRemaining.Hours.FormatTime(timeRemaining.Minutes, timeRemaining.Seconds);
+            }
+        }
+        SetAvailable(true);
+        return 0.FormatTime(0, 0);
+    }
+
+    private void SetAvailable(bool available)
+    {
+        unavailableChest.SetActive(!available);
+        availableChest.SetActive(available);
+    }
+
+    public void OnAvailableChestPressed()
+    {
+        Chest chest = new Chest();
+        chest.TypeStatus = Chest.ETypeStatus.vip_chest;
+        chest.minCoinReward = minCoinReward;
+        chest.maxCoinReward = maxCoinReward;
+        chest.minGemReward = minGemReward;
+        chest.maxGemReward = maxGemReward;
+        chest.minFreeGiftCoins = minFreeGiftCoins;
+        chest.maxFreeGiftCoins = maxFreeGiftCoins;
+        chest.customizationsReward = customizationsRewards;
+        chest.chestOpened = chestOpenedIcon;
+        chest.shouldShowGift = shouldShowFreeGift;
+
+        // -3 makes the reveal screen restart the VIP chest timer when it closes.
+        chestRevealScreen.ShowScreen(chest, -3);
+
+        AnalyticsTracker.ShopDailyvipchestClaimed();
+    }
+
+    public void OnUnavailableChestPressed()
+    {
+        chestDialog.ShowFromVipChest(this);
+    }
+}
