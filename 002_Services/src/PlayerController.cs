@@ -9,15 +9,8 @@ public class PlayerController : MonoBehaviour
     [SerializeField]
     private CameraZoom _cameraZoom;
 
-    private bool _isDismounted;
-
     public void OnPauseExit()
     {
-        if (_isDismounted)
-        {
-            return;
-        }
-        _isDismounted = true;
         MonoSingleton<CameraFollower>.Instance.OnPlayerDismount();
         _cameraZoom.PlayerDismounted();
     }
