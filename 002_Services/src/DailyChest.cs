@@ -65,7 +65,7 @@ public class DailyChest : MonoBehaviour
         }
     }
 
-    string GetRemainingTime()
+    protected virtual string GetRemainingTime()
     {
         DateTime? testTime = GamePreferences.Instance.UserFreeChestTime;
         // Having no stored claim time counts as claimable.
@@ -93,7 +93,7 @@ public class DailyChest : MonoBehaviour
         return 0.FormatTime(0, 0);
     }
 
-    public void OnAvailableChestPressed()
+    public virtual void OnAvailableChestPressed()
     {
         Chest chest = new Chest();
         chest.TypeStatus = Chest.ETypeStatus.free_chest;
@@ -113,7 +113,7 @@ public class DailyChest : MonoBehaviour
         AnalyticsTracker.ShopFreechestClaimed();
     }
 
-    public void OnUnavailableChestPressed()
+    public virtual void OnUnavailableChestPressed()
     {
         chestDialog.ShowFromFreeChest(this);
     }

@@ -1,63 +1,16 @@
 using System;
-using System.Collections;
 using Analytics.Tracker;
-using TMPro;
-using UnityEngine;
 
 /// <summary>
 /// Shop VIP daily chest, the VIP counterpart of DailyChest: claimable by VIP players once the
 /// interval since the last claim has passed; everybody else sees it unavailable.
 /// </summary>
-public class VipChest : MonoBehaviour
+public class VipChest : DailyChest
 {
-    private Coroutine _countDownTimerCoroutine;
-
-    public ChestRevealScreen chestRevealScreen;
-    public ChestDialogue chestDialog;
-    public GameObject unavailableChest;
-    public GameObject availableChest;
-    public Sprite chestClosedIcon;
-    public Sprite chestOpenedIcon;
-    public TextMeshProUGUI timerText;
-    public int hours;
-    public int minutes;
-    public int minCoinReward;
-    public int maxCoinReward;
-    public int minGemReward;
-    public int maxGemReward;
-    public int minFreeGiftCoins;
-    public int maxFreeGiftCoins;
-    public bool shouldShowFreeGift;
-    public Chest.CustomizationReward[] customizationsRewards;
-
-    void OnEnable()
-    {
-        _countDownTimerCoroutine = StartCoroutine(CountDownTimer());
-    }
-
-    void OnDisable()
-    {
-        if (_countDownTimerCoroutine != null)
-        {
-            StopCoroutine(_countDownTimerCoroutine);
-            _countDownTimerCoroutine = null;
-        }
-    }
-
-    IEnumerator CountDownTimer()
-    {
-        yield return new WaitForFixedUpdate();
-        while (true)
-        {
-            timerText.text = GetRemainingTime();
-            yield return new WaitForSeconds(0.1f);
-        }
-    }
-
     /// <summary>
     /// No stored claim time counts as claimable, as for the free chest.
     /// </summary>
-    string GetRemainingTime()
+    protected override string GetRemainingTime()
     {
         if (!GamePreferences.Instance.UserVip)
         {
@@ -84,7 +37,7 @@ public class VipChest : MonoBehaviour
         availableChest.SetActive(available);
     }
 
-    public void OnAvailableChestPressed()
+    public override void OnAvailableChestPressed()
     {
         Chest chest = new Chest();
         chest.TypeStatus = Chest.ETypeStatus.vip_chest;
@@ -104,7 +57,7 @@ public class VipChest : MonoBehaviour
         AnalyticsTracker.ShopDailyvipchestClaimed();
     }
 
-    public void OnUnavailableChestPressed()
+    public override void OnUnavailableChestPressed()
     {
         chestDialog.ShowFromVipChest(this);
     }
