@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using ScriptableObjects;
+using Services.Cruid;
 using Services.Cruid.Utils;
+using Services.NetworkLayer;
 using Transport.Messages.Model.User;
 using UnityEngine;
 using Xunit;
@@ -210,8 +212,21 @@ namespace Game.Tests
             var state = NewUserState();
             var prefs = GamePreferences.Instance;
             var vip = VipSettings();
+            Add<ScriptableObjectHolder>().VipSettings = vip;
+            var net = Add<NetworkService>();
+            net.enabled = false;
+            Add<CruidService>().Initialize(state, net);
+            var player = Add<CustomizationPlayerController>();
+            foreach (var field in typeof(CustomizationPlayerController).GetFields())
+            {
+                field.SetValue(player, Add<SpriteRenderer>());
+            }
+            var customizations = Add<PlayerCustomizations>();
+            customizations.player = player;
+            customizations.costumes = new List<PlayerCostumeSetting> {vip.VipCostume, Costume(ECostumeType.Batman)};
+            Set(vip.VipCostume, "_hat", Resources.Load<Sprite>("Costumes/VipHat"));
 
-            state.EnableVip(vip);
+            prefs.UserVip = true;
             Assert.True(prefs.UserVip);
             foreach (ECostumePart part in Enum.GetValues(typeof(ECostumePart)))
             {
@@ -221,14 +236,18 @@ namespace Game.Tests
             Assert.True(prefs.IsVehicleWheelUnlocked(EWheelType.scooter_wheel_vip));
             prefs.SetSelectedCostumePart(ECostumeType.VipCostume, ECostumePart.Hat);
             prefs.SetSelectedCostumePart(ECostumeType.Batman, ECostumePart.Top);
+            customizations.UpdateEquipment();
+            Assert.NotNull(player.hat.sprite);
 
-            state.DisableVip(vip);
+            prefs.UserVip = false;
             Assert.False(prefs.UserVip);
             Assert.False(prefs.IsCostumePartUnlocked(vip.VipCostume, ECostumePart.Hat));
             Assert.False(prefs.IsVehiclePaintJobUnlocked(EPaintJobType.quad_vip));
             Assert.False(prefs.IsVehicleWheelUnlocked(EWheelType.scooter_wheel_vip));
             Assert.Equal(ECostumeType.DefaultMale, prefs.GetSelectedCostumePart(ECostumePart.Hat));
             Assert.Equal(ECostumeType.Batman, prefs.GetSelectedCostumePart(ECostumePart.Top));
+            // The worn VIP hat is taken off the player.
+            Assert.Null(player.hat.sprite);
 
             // The server's flag alone changes no unlock.
             state.DirectUpdateVip(true);
