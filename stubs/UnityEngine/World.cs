@@ -16,7 +16,7 @@ namespace UnityEngine.StandIn
         /// <summary>
         /// One frame of the given length (unscaled seconds): posted actions, Time advanced (scaled by Time.timeScale),
         /// pending Starts, fixed steps of Time.fixedDeltaTime (FixedUpdate, then WaitForFixedUpdate coroutines),
-        /// Update, the other coroutines, LateUpdate, then the deferred Destroys.
+        /// Update, the other coroutines, LateUpdate, OnGUI, then the deferred Destroys.
         /// </summary>
         public static void Tick(float seconds) { World.Tick(seconds); }
 
@@ -370,6 +370,7 @@ namespace UnityEngine.StandIn
             RunMessage("Update");
             ResumeCoroutines(Phase.Update);
             RunMessage("LateUpdate");
+            RunMessage("OnGUI");
             foreach (KeyValuePair<Object, float> pending in PendingDestroys.Where(p => p.Value <= Time.time).ToArray())
             {
                 PendingDestroys.RemoveAll(p => ReferenceEquals(p.Key, pending.Key) && p.Value <= Time.time);
