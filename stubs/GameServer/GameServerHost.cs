@@ -226,6 +226,8 @@ namespace GameServer
                 .Where(u => u == caller || ((!vipOnly || u.State?.Vip == true)
                                             && (tabType != 2 || u.State?.Country == callerCountry)))
                 .Select(u => new { User = u, Best = Best(u, level, vehicle) })
+                // A level board lists only who has a distance there (and the caller).
+                .Where(r => level == null || r.User == caller || r.Best.Score > 0)
                 .OrderByDescending(r => r.Best.Score).ThenBy(r => r.User.Id)
                 .ToList();
 
