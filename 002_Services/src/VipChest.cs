@@ -20,7 +20,7 @@ public class VipChest : DailyChest
         DateTime? lastClaimTime = GamePreferences.Instance.UserVipChestTime;
         if (lastClaimTime != null)
         {
-            TimeSpan timeRemaining = lastClaimTime.Value.Add(new TimeSpan(hours, minutes, 0)).Subtract(DateTime.UtcNow);
+            TimeSpan timeRemaining = lastClaimTime.Value.Add(new TimeSpan(hours, minutes, 0)).Subtract(DateTime.UtcNow.Add(new TimeSpan(elapsedHours, elapsedMinutes, elapsedSeconds)));
             if (timeRemaining.TotalSeconds > 0)
             {
                 SetAvailable(false);
