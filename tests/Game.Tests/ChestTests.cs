@@ -199,6 +199,34 @@ namespace Game.Tests
             Assert.False(_reveal.gameObject.activeSelf);
         }
 
+        [Theory]
+        [InlineData(0)]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void Reveal_BanksTheOnlyLockedPropPaintJobOrWheel(int locked)
+        {
+            var pope = ScriptableObject.CreateInstance<PlayerCostumeSetting>();
+            SetAll(pope, ("_costumeType", ECostumeType.Pope), ("_costumeRarity", ItemRarity.RARE), ("_prop", Resources.Load<Sprite>("prop")));
+            Add<PlayerCustomizations>().costumes = new List<PlayerCostumeSetting> { pope };
+            var (paint, wheel) = (ScriptableObject.CreateInstance<VehiclePaintJobSetting>(), ScriptableObject.CreateInstance<VehicleWheelSetting>());
+            SetAll(paint, ("_rarity", ItemRarity.RARE), ("_paintType", EPaintJobType.btr_black));
+            SetAll(wheel, ("_rarity", ItemRarity.RARE), ("_wheelType", EWheelType.jeep_wheel_2));
+            var jeep = Add<VehicleUpgradeManager>();
+            jeep.gameObject.AddComponent<VehiclePaintJobs>().paintJobs = new List<VehiclePaintJobSetting> { paint };
+            jeep.gameObject.AddComponent<VehicleWheels>().wheels = new List<VehicleWheelSetting> { wheel };
+            var vehicles = Add<VehicleCustomizations>();
+            (vehicles.vehiclePaintJobs, vehicles.vehicleWheels) = (new List<VehiclePaintJobs> { jeep.GetComponent<VehiclePaintJobs>() }, new List<VehicleWheels> { jeep.GetComponent<VehicleWheels>() });
+            var prefs = GamePreferences.Instance;
+            if (locked != 0) prefs.SetCostumePartUnlocked(ECostumeType.Pope, ECostumePart.Prop);
+            if (locked != 1) prefs.UnlockVehiclePaintJob(EPaintJobType.btr_black);
+            if (locked != 2) prefs.UnlockVehicleWheel(EWheelType.jeep_wheel_2);
+
+            var rare = new[] { new Chest.CustomizationReward { rarity = ItemRarity.RARE, chance = 100 } };
+            ClaimAndClose(() => _reveal.ShowScreen(new Chest { customizationsReward = rare }, 4));
+            Assert.True(_reveal.slotManager.slot3.isRevealed);
+            Assert.True(prefs.IsCostumePartUnlocked(pope, ECostumePart.Prop) && prefs.IsVehiclePaintJobUnlocked(EPaintJobType.btr_black) && prefs.IsVehicleWheelUnlocked(EWheelType.jeep_wheel_2));
+        }
+
         private static T Hidden<T>() where T : Component
         {
             var go = new GameObject(typeof(T).Name);

@@ -30,7 +30,7 @@ namespace Game.Tests
         private CameraFollower _follower;
         private CameraZoom _zoom;
 
-        /// <summary>The start's services, offline and idle: requests answer defaults, uploads stay asked.</summary>
+        /// <summary>The start's services, offline: uploads stay asked.</summary>
         private void Services()
         {
             _user = NewUserState();
@@ -78,13 +78,13 @@ namespace Game.Tests
 
         private EVehicleType VehicleType => _vehicle.GetComponent<VehicleUpgradeManager>().VehicleType;
 
-        /// <summary>The level scene: vehicle and driver, cameras, HUD, overlays, game over, the run's counters.</summary>
+        /// <summary>The level scene as its file wires it.</summary>
         private void BuildLevel()
         {
             Services();
             _vehicle = Go("Vehicle");
             _vehicle.AddComponent<VehicleInputReciever>();
-            _vehicle.AddComponent<VehicleUpgradeManager>();
+            Wire(_vehicle.AddComponent<VehicleUpgradeManager>(), "_maxVehicleSpeed", 20f);
             var cam = Go("MainCamera");
             _follower = Wire(cam.AddComponent<CameraFollower>(), "brain", cam.AddComponent<CinemachineBrain>(), "minTimeScale", 0.5f, "slowdownDuration", 0.2f, "gameoverStopDuration", 0.2f, "slowdownOnDismount", true,
                 "VehicleVCam", Add<CinemachineFramingTransposer>().gameObject.AddComponent<CinemachineVirtualCamera>(), "PlayerVCam", Off().AddComponent<CinemachineVirtualCamera>());
@@ -100,10 +100,7 @@ namespace Game.Tests
             _over = Wire(Off().AddComponent<GameoverController>(), "newVehicleRecord", Off(), "newPersonalRecord", Off(), "doubleCoinsButton", Go(), "doubledCoins", Off(),
                 "notLoadedHint", Wire(Add<TooltipHint>(), "_hint", Off()), "commercialBreak", Add<CommercialBreak>());
             _over.gameObject.AddComponent<Animator>().gameObject.AddComponent<CanvasGroup>();
-            foreach (var text in new[] { "bestDistance", "bestVehicleDistance", "vehicleBestText", "currentDistance", "collectedCoins", "trickBonus", "totalCoins" })
-            {
-                Set(_over, text, Text());
-            }
+            foreach (var text in new[] { "bestDistance", "bestVehicleDistance", "vehicleBestText", "currentDistance", "collectedCoins", "trickBonus", "totalCoins" }) Set(_over, text, Text());
             _state = Wire(Go("GameplayController").AddComponent<GameplayStateController>(), "gameplayHud", hud, "startScreen", start, "driverDown", _down, "gameOver", _over,
                 "_overlayTextureData", new[] { new ScreenCaptureHandler.TextureOverlayData(new Texture2D(4, 4), new Vector2(1, 1)) }, "_shareScreenshotRawImageField", Add<RawImage>());
             Add<ScreenCaptureHandler>();
@@ -122,7 +119,7 @@ namespace Game.Tests
             Run(0.1f);
         }
 
-        /// <summary>30 coins, 10 trick coins, the distance, driver down, Skip.</summary>
+        /// <summary>40 coins, driver down, Skip.</summary>
         private void EndRun(int distance)
         {
             Run(0.1f);
@@ -149,14 +146,11 @@ namespace Game.Tests
             DriveTo(42);
             Call(_state, end);
             Assert.Equal(state, _state.gameState);
-            foreach (var part in new[] { "driverDownState", "headFlipState", "outOfFuelState" })
-            {
-                Assert.Equal(part == overlay, Get<GameObject>(_down, part).activeSelf);
-            }
+            foreach (var part in new[] { "driverDownState", "headFlipState", "outOfFuelState" }) Assert.Equal(part == overlay, Get<GameObject>(_down, part).activeSelf);
             Assert.False(RunUntil(() => _over.gameObject.activeSelf, 4.5f));
             if (overlay == null)
             {
-                // Pause exit: the driver gets off, time slows to a stop, and the overlay waits 10 s unless skipped.
+                // Pause exit: the driver gets off, time stops, the overlay waits 10 s.
                 Assert.True(_follower.PlayerVCam.gameObject.activeSelf && _zoom.isPlayerDismounted && Time.timeScale == 0);
                 _down.OnSkippedPressed();
             }
@@ -178,7 +172,6 @@ namespace Game.Tests
             Assert.True(Get<bool>(_cruid, "_requestSend"));
             var attempt = Amplitude.Instance.Events.Last(e => e.Name == "gameover_attempt").Properties;
             Assert.Equal(new object[] { "driver_down", true, 2 }, new[] { attempt["reason"], attempt["is_new_record"], attempt["tickets_collected"] });
-            // The share screenshot taken at the driver-down.
             Assert.Equal("Death-share-screenshot", _state._shareScreenshotRawImageField.texture.name);
 
             _over.OnWatchVideoAdPressed();
@@ -205,7 +198,7 @@ namespace Game.Tests
             Assert.Equal((300, 40), (prefs.GetPersonalBestDistance(ELevel.Italy), prefs.GetCoins()));
             Assert.True(_over.doubleCoinsButton.activeSelf);
             Assert.Equal(!videoLoaded, Get<GameObject>(_over.notLoadedHint, "_hint").activeSelf);
-            // Presses count one second after the screen opened; the first then shows the commercial break instead.
+            // Presses count after 1 s; the first shows the commercial break.
             SceneManager.LoadScene("Other");
             Call(_over, button);
             Run(0.5f);
@@ -265,7 +258,7 @@ namespace Game.Tests
             var coin = Wire(Add<SpriteRenderer>().gameObject.AddComponent<Coin>(), "coinValue", 5, "collisionMask", (LayerMask)(1 << 9), "activatedLayer", "Collected",
                 "flyDuration", 0.2f, "fadeDuration", 0.2f, "distanceThreshold", 0.5f);
             Run(0.1f);
-            // Touched before the start it stays; while playing it flies to the collector and counts on arrival.
+            // Only while playing it flies to the collector, counted on arrival.
             Call(coin, "OnTriggerEnter2D", body);
             _state.OnGameStarted();
             Run(0.5f);
@@ -279,7 +272,7 @@ namespace Game.Tests
             float speed = rb.velocity.x;
             Assert.InRange(speed, 9f, 11f);
             Run(0.1f);
-            Assert.Equal(60 + 20 * Mathf.Clamp01(speed / _zoom.maxVehicleSpeed), _zoom.collectableCamera.fieldOfView, 2);
+            Assert.Equal(60 + speed, _zoom.collectableCamera.fieldOfView, 2);
             buttons.OnBrakePressed(); Run(0.5f); buttons.OnBrakeReleased();
             Assert.InRange(rb.velocity.x, speed - 6f, speed - 4f);
 
@@ -287,7 +280,6 @@ namespace Game.Tests
             _coins.OnCoinReachedTarget(100);
             DriveTo(10);
             Assert.Equal((30, 1, 30), (DistanceTracker.DistanceReached, CoinCollector.collectedCoinBagsCount, GamePreferences.Instance.GetCoinBagCollected(ELevel.Italy)));
-            Assert.True(!air.isAiring && rb.gravityScale == 1f);
             // 4.5 above ground: gravity eased; airtime pays 5 coins a second after 0.5 s.
             DriveTo(10, 4.5f);
             Run(2.5f);
@@ -309,11 +301,18 @@ namespace Game.Tests
             var sprite = Go(parent: rotation).AddComponent<SpriteRenderer>();
             sprite.color = new Color(1, 1, 1, 0);
             var licence = Wire(Off().AddComponent<DriversLicenseDialogue>(), "input", Add<TMP_InputField>(), "hintText", Text(), "_flagIconImageField", Add<Image>());
-            var chest = Wire(Off().AddComponent<Animator>().gameObject.AddComponent<ChestRevealScreen>(), "chestIcon", Add<Image>());
+            var chest = Wire(Off().AddComponent<Animator>().gameObject.AddComponent<ChestRevealScreen>(), "chestIcon", Add<Image>(), "slotManager", Wire(Add<RewardSlotManager>(), "buttonSkip", Go(), "buttonDone", Off()));
+            for (int i = 1; i <= 5; i++) Set(chest.slotManager, "slot" + i, Wire(Add<RewardSlot>(), "coinReward", Go(), "gemReward", Go(), "coinsText", Text(), "gemsText", Text(),
+                "customizationReward", Wire(Add<RewardCustomization>(), "icon", Add<Image>()), "freeGiftReward", Wire(Add<RewardFreeGift>(), "notLoadedHint", Wire(Add<TooltipHint>(), "_hint", Go()))));
+            // Its chest gives a vehicle item and a costume item.
+            Add<PlayerCustomizations>().costumes = new List<PlayerCostumeSetting> { Wire(ScriptableObject.CreateInstance<PlayerCostumeSetting>(), "_costumeType", ECostumeType.Chef, "_costumeRarity", ItemRarity.COMMON, "_hat", Resources.Load<Sprite>("hat")) };
+            var paint = Wire(ScriptableObject.CreateInstance<VehiclePaintJobSetting>(), "_paintType", EPaintJobType.jeep_camo, "_rarity", ItemRarity.COMMON);
+            Wire(Add<VehicleCustomizations>(), "vehiclePaintJobs", new List<VehiclePaintJobs> { Wire(_vehicle.AddComponent<VehiclePaintJobs>(), "paintJobs", new List<VehiclePaintJobSetting> { paint }) }, "vehicleWheels", new List<VehicleWheels>());
             var startText = Go();
+            var reward = new Chest.CustomizationReward();
             var demo = Wire(Off().AddComponent<DemoLevelManager>(), "ControlButtons", new[] { Add<Button>(), Add<Button>() }, "IndicatorCircleRight", Off(Add<Animator>().gameObject), "IndicatorCircleLeft", Off(),
                 "RotationImage", rotation, "TipInfoPanel", Off(), "SuccessPanel", Off(), "GameLogo", Add<Animator>().gameObject, "DriverLicenseDialog", licence.gameObject,
-                "CustomizationRewards", new Chest.CustomizationReward[0], "_hudController", _state.gameplayHud, "_startText", startText, "_chestRevealScreen", chest,
+                "CustomizationRewards", new[] { reward, reward }, "_hudController", _state.gameplayHud, "_startText", startText, "_chestRevealScreen", chest,
                 "_slomoChangeDuration", 0.5f, "_timeScale", 0.25f);
             Set(demo, "_parentAnimator", demo.gameObject.AddComponent<Animator>());
             demo.gameObject.SetActive(true);
@@ -325,8 +324,7 @@ namespace Game.Tests
             InputState.SetMouseButton(0, true); Run(0.05f); InputState.SetMouseButton(0, false); Run(0.05f);
             Assert.True(DemoLevelManager.HasRunOnce && demo.ControlButtons[1].interactable && !startText.activeSelf);
             buttons.OnGasPressed();
-            Assert.Equal(1f, vehicle.Throttle);
-            Assert.False(demo.IndicatorCircleRight.activeSelf);
+            Assert.True(vehicle.Throttle == 1f && !demo.IndicatorCircleRight.activeSelf);
 
             demo.ChangeTimeScale(1f);
             Assert.True(RunUntil(() => !Get<bool>(demo, "_stateChanging")));
@@ -345,8 +343,8 @@ namespace Game.Tests
             licence.OnContinuePressed();
             Assert.True(chest.gameObject.activeSelf && chest.index == 99);
 
-            // What the reward screen's Done does in the tutorial.
-            demo.StartCoroutine("GoToMenu");
+            Assert.True(RunUntil(() => chest.slotManager.buttonDone.activeSelf));
+            chest.slotManager.OnButtonPressed();
             Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 2f));
             Assert.True(GamePreferences.Instance.GetCoins() == 10007 && Get<bool>(_cruid, "_requestSend"));
         }

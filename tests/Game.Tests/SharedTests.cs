@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Analytics.UserData;
 using Billing;
+using ScriptableObjects;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -85,7 +87,9 @@ namespace Game.Tests
         {
             var user = NewUserState();
             user.UserId = 4711;
-            Audio();
+            var audio = Audio();
+            Set(audio, "_buttonClick", AudioClip.Create("click", 1, 1, 44100, false));
+            var clicks = Get<AudioSource>(audio, "_soundSource").playedOneShots;
             var fpsText = Text();
             Set(Add<FPSCounter>(), "_fpsText", fpsText);
             var prefab = Prefab.Create("reporter", typeof(Reporter), typeof(TextMeshProUGUI), typeof(ReporterGUI));
@@ -112,8 +116,13 @@ namespace Game.Tests
             Assert.False(settings.fpsToggle.toggle.activeSelf);
 
             settings.musicToggle.OnButtonPressed();
+            Assert.True(Get<AudioSource>(audio, "_musicSource").mute);
+            var clicked = clicks.Count;
+            // Sound off: its own click is silent; on again: heard.
             settings.soundToggle.OnButtonPressed();
+            Assert.Equal(clicked, clicks.Count);
             settings.soundToggle.OnButtonPressed();
+            Assert.Equal(clicked + 1, clicks.Count);
             settings.OnToggleFpsDisplay();
             Assert.True(fpsText.gameObject.activeSelf);
             Run(1f);
@@ -137,6 +146,9 @@ namespace Game.Tests
             settings.OnShowReporter();
             settings.OnShowReporter();
             Assert.Single(UnityEngine.Object.FindObjectsOfType<Reporter>());
+            Debug.Log("shown in the viewer");
+            Run(0.1f);
+            Assert.EndsWith("Log: shown in the viewer", UnityEngine.Object.FindObjectOfType<Reporter>().GetComponent<TextMeshProUGUI>().text);
         }
 
         [Fact]
@@ -250,7 +262,8 @@ namespace Game.Tests
         [InlineData(true)]
         public void MissingDialogues_BuyOnlyWhenTheStorePays(bool paid)
         {
-            NewUserState();
+            // Paid: a signed-in game (cloud save, analytics) takes the VIP purchase.
+            if (paid) SignIn(StartServer()); else NewUserState();
             Audio();
             GamePreferences.Instance.SetCoins(60, null);
             GamePreferences.Instance.SetGems(10, null);
@@ -282,13 +295,25 @@ namespace Game.Tests
                 missingCoins.OnClosePressed();
                 missingGems.OnShowShopPressed();
                 Assert.Equal(new[] { "coins hide", "shop" }, listener.Calls);
-
-                var vip = Add<VipDialog>();
-                vip.Show("double_tickets");
-                vip.OnPurchasePressed();
-                Assert.False(GamePreferences.Instance.UserVip);
-                Assert.Contains(Logged, l => l.Contains("shop_vipoffer_shown") && l.Contains("location=double_tickets"));
             }
+            else
+            {
+                var prices = ScriptableObject.CreateInstance<AnalyticsIAPUsdPrices>();
+                prices.Prices = new[] { new AnalyticsIAPUsdPrice { IAP = EIAPItem.VipSubscription, Price = 9.99f } };
+                var holder = Add<ScriptableObjectHolder>();
+                holder.AnalyticsIAPUsdPrices = prices;
+                holder.VipSettings = ScriptableObject.CreateInstance<VipPreferences>();
+                holder.VipSettings.VipCostume = ScriptableObject.CreateInstance<PlayerCostumeSetting>();
+                (holder.VipSettings.VipPaintJobs, holder.VipSettings.VipWheels) = (new VehiclePaintJobSetting[0], new VehicleWheelSetting[0]);
+            }
+
+            var vip = Add<VipDialog>();
+            vip.Show("double_tickets");
+            vip.OnPurchasePressed();
+            Assert.Equal(paid, GamePreferences.Instance.UserVip);
+            Assert.Contains(Logged, l => l.Contains("shop_vipoffer_shown") && l.Contains("location=double_tickets"));
+            Assert.Equal(paid, Logged.Any(l => l.Contains("shop_vipoffer_purchased")));
+            Assert.Equal(paid ? 9.99f : 0f, GamePreferences.GetUserTotalPurchaseValue());
         }
 
         [Theory]
