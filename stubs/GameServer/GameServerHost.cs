@@ -31,6 +31,7 @@ namespace GameServer
             public string Token;
             public UserStateMessage State;
             public string DataKey = string.Empty;
+            public string Country;
         }
 
         private readonly HttpListener _listener = new HttpListener();
@@ -47,7 +48,7 @@ namespace GameServer
 
         public string Url { get; }
 
-        /// <summary>Country code answered for users whose state holds none.</summary>
+        /// <summary>Country code given to each user when the server first sees them.</summary>
         public string DefaultCountry { get; set; } = "US";
 
         /// <summary>Seconds between two commercial breaks.</summary>
@@ -149,8 +150,15 @@ namespace GameServer
             }
             catch (Exception e)
             {
-                Console.Error.WriteLine($"GameServer: {e.Message}");
-                response.StatusCode = 500;
+                try
+                {
+                    response.StatusCode = 500;
+                    Console.Error.WriteLine($"GameServer: {e.Message}");
+                }
+                catch (ObjectDisposedException)
+                {
+                    // The server was stopped while it answered: nobody is left to answer.
+                }
             }
             finally
             {
@@ -168,18 +176,21 @@ namespace GameServer
                         ? ClientShouldGetModelFromServer
                         : ClientCanUploadModelToServer);
                 case "/game/data/get":
-                    return new UserTransferMessage(user.State ?? new UserStateMessage { UserId = user.Id }, user.DataKey);
+                    return new UserTransferMessage(user.State ?? new UserStateMessage { UserId = user.Id, Country = user.Country }, user.DataKey);
                 case "/game/data/set":
                     var transfer = Read<UserTransferMessage>(context);
+                    // Another device of the user uploaded since this one's key: its model is older.
+                    if (user.State != null && (transfer.DataKey ?? string.Empty) != user.DataKey)
+                    {
+                        return new BooleanStringMessage(false);
+                    }
                     user.State = transfer.UserState;
                     user.State.UserId = user.Id;
+                    user.State.Country = user.Country;
                     user.DataKey = Guid.NewGuid().ToString("N");
                     return new BooleanStringMessage(true) { Message = user.DataKey };
                 case "/game/data/usercountry":
-                    var country = user.State?.Country;
-                    return new StringMessage(string.IsNullOrEmpty(country) || country.Equals("UNKNOWN", StringComparison.OrdinalIgnoreCase)
-                        ? DefaultCountry
-                        : country);
+                    return new StringMessage(user.Country);
                 case "/game/leaderboards/userrank":
                     var board = Board(user, 1, false, null, null);
                     var own = board.Items[board.CurrentUserIndex];
@@ -207,7 +218,7 @@ namespace GameServer
                 : request.AccountType + ":" + request.Uid;
             if (!_usersByAccount.TryGetValue(account, out var user))
             {
-                user = new User { Id = _usersByAccount.Count + 1 };
+                user = new User { Id = _usersByAccount.Count + 1, Country = DefaultCountry };
                 _usersByAccount[account] = user;
             }
             user.Token = Guid.NewGuid().ToString("N");
@@ -221,10 +232,9 @@ namespace GameServer
         /// </summary>
         private LeaderboardResponseMessage Board(User caller, int tabType, bool vipOnly, int? level, int? vehicle)
         {
-            var callerCountry = caller.State?.Country;
             var rows = _usersByAccount.Values
                 .Where(u => u == caller || ((!vipOnly || u.State?.Vip == true)
-                                            && (tabType != 2 || u.State?.Country == callerCountry)))
+                                            && (tabType != 2 || u.Country == caller.Country)))
                 .Select(u => new { User = u, Best = Best(u, level, vehicle) })
                 // A level board lists only who has a distance there (and the caller).
                 .Where(r => level == null || r.User == caller || r.Best.Score > 0)
@@ -237,7 +247,7 @@ namespace GameServer
                 var state = rows[i].User.State;
                 // Rank 1 (The_Elite) for the top, down to 15 (Newbie) for the bottom and for no distance at all.
                 var rank = rows[i].Best.Score == 0 ? RankCount : 1 + i * RankCount / rows.Count;
-                board.Items.Add(new LeaderboardResponseItemMessage(i + 1, rows[i].User.Id, state?.Country, state?.Name,
+                board.Items.Add(new LeaderboardResponseItemMessage(i + 1, rows[i].User.Id, rows[i].User.Country, state?.Name,
                     rank, rows[i].Best.Score, state?.Vip == true) { Vehicle = level == null ? null : rows[i].Best.Vehicle });
                 if (rows[i].User == caller)
                 {

@@ -87,6 +87,8 @@ namespace Game.Tests
 
         private static string Key(object target, string field) => Get<UILocalization>(target, field).Key;
 
+        private static string Flag(LeaderboardDisplay row) => Get<Image>(row, "countryFlagImageField").sprite.name;
+
         private static bool Highlighted(LeaderboardDisplay row) => Get<Image>(row, "backgroundImageField").sprite == LeaderboardRouter.Instance._BackgroundHighlight;
 
         private static AdventureLevel NewLevel(ELevel level, int cost, LevelUnlockDialog dialog, LevelLeaderboardWindow board = null, bool inDevelopment = false)
@@ -94,7 +96,7 @@ namespace Game.Tests
             return Make<AdventureLevel>(wire: l => (l.level, l.unlockCost, l.unlockDialog, l.leaderboard, l.isInDevelopment) = (level, cost, dialog, board, inDevelopment));
         }
 
-        /// <summary>Player one syncs 900 m on Italy by Jeep; a new device signs in as player two with 300 m by Quad.</summary>
+        /// <summary>Player one (US) syncs 900 m on Italy by Jeep; a new device signs in as player two (DE) with 300 m by Quad.</summary>
         private void SignInWithRival()
         {
             var server = StartServer();
@@ -102,6 +104,7 @@ namespace Game.Tests
             Upload(900, EVehicleType.Jeep);
             PlayerLoop.Reset();
             PlayerPrefs.DeleteAll();
+            server.DefaultCountry = "DE";
             SignIn(server);
             Upload(300, EVehicleType.Quad);
         }
@@ -156,6 +159,7 @@ namespace Game.Tests
             Assert.Equal(("2", GamePreferences.Instance.UserName), (Text(own, "leaderboardPositionTextField"), Text(own, "nicknameTextField")));
             Assert.True(Highlighted(own));
             Assert.Equal(ERank.The_Elite.GetLocalizedName(), Text(Rows(window)[0], "rankNameTextField"));
+            Assert.Equal(DataController.Instance.LoadCountryFlag("US").name, Flag(Rows(window)[0]));
 
             Get<Button>(window, "_myPlaceButton").onClick.Invoke();
             Assert.Equal(1, Get<LoopVerticalScrollRect>(window, "_list").ScrollTargetIndex);
@@ -169,6 +173,10 @@ namespace Game.Tests
             Get<Toggle>(window, "_localToggle").isOn = true;
             Assert.True(loader.gameObject.activeSelf);
             Assert.True(RunUntilReal(() => Rows(window).Length == 1 && !loader.gameObject.activeSelf));
+            // Local without the filter: the rival of another country is left out; the own row has its flag.
+            Get<Button>(window, "_vipOnlyFilterButton").onClick.Invoke();
+            Assert.True(RunUntilReal(() => !loader.gameObject.activeSelf));
+            Assert.Equal(DataController.Instance.LoadCountryFlag("DE").name, Flag(Assert.Single(Rows(window))));
         }
 
         [Fact]

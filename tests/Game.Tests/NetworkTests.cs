@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Reflection;
 using GameServer;
 using Services.Authorization;
@@ -10,6 +11,7 @@ using Services.Cruid;
 using Services.LeaderBoards;
 using Services.NetworkLayer;
 using Transport.Messages.Common;
+using Transport.Messages.Model.User;
 using Transport.Messages.Requests.Authorization;
 using Transport.Messages.Responses.Authorization;
 using UnityEngine;
@@ -122,10 +124,12 @@ namespace Game.Tests
             Assert.Equal(coins, GamePreferences.Instance.GetCoins());
             Assert.Equal(uploadedKey, DataKey());
             Assert.Equal(1, UserStateOfGame().UserId);
+            // The download keeps the country the server gave the user.
+            Assert.Equal("US", UserStateOfGame().Country);
         }
 
         [Fact]
-        public void AFailedUploadMarksTheStateDirtySoTheNextSaveSendsIt()
+        public void AFailedOrRefusedUploadMarksTheStateDirty()
         {
             var server = StartServer();
             SignIn(server);
@@ -140,6 +144,19 @@ namespace Game.Tests
             Assert.True(RunUntilReal(() => AuthorizationService.Instance.Authenticated, 10f, 1f));
             GamePreferences.Instance.SaveDataToCloud();
             Assert.True(RunUntilReal(() => DataKey() != keyBefore));
+
+            // Another device of the user uploads: this device's key is old now, and its upload is refused.
+            var body = new MemoryStream();
+            new PBSerializator().Serialize(body, new UserTransferMessage(new UserStateMessage(), DataKey()));
+            var upload = new HttpRequestMessage(HttpMethod.Post, server.Url + RequestUrlConsts.CRUID_SET) { Content = new ByteArrayContent(body.ToArray()) };
+            upload.Headers.Add("accessToken", NetworkService.Instance.AccessToken);
+            new HttpClient().Send(upload).EnsureSuccessStatusCode();
+            var keyNow = DataKey();
+            GamePreferences.Instance.AddCoins(50, "test");
+            GamePreferences.Instance.SaveDataToCloud();
+            Assert.True(RunUntilReal(() => !Get<bool>(CruidService.Instance, "_requestSend")));
+            Assert.Equal(keyNow, DataKey());
+            Assert.True(UserStateOfGame().GetModelWasChangedAndReset());
         }
 
         [Fact]
