@@ -95,8 +95,19 @@ public class DailyChest : MonoBehaviour
 
     public virtual void OnAvailableChestPressed()
     {
+        Chest chest = NewChest(Chest.ETypeStatus.free_chest);
+        
+        // -2 is passed as the reveal screen's second argument for this chest source.
+        chestRevealScreen.ShowScreen(chest, -2);
+        
+        AnalyticsTracker.ShopFreechestClaimed();
+    }
+
+    /// <summary>The chest this offer gives, with its rewards.</summary>
+    protected Chest NewChest(Chest.ETypeStatus typeStatus)
+    {
         Chest chest = new Chest();
-        chest.TypeStatus = Chest.ETypeStatus.free_chest;
+        chest.TypeStatus = typeStatus;
         chest.minCoinReward = minCoinReward;
         chest.maxCoinReward = maxCoinReward;
         chest.minGemReward = minGemReward;
@@ -106,11 +117,7 @@ public class DailyChest : MonoBehaviour
         chest.customizationsReward = customizationsRewards;
         chest.chestOpened = chestOpenedIcon;
         chest.shouldShowGift = shouldShowFreeGift;
-        
-        // -2 is passed as the reveal screen's second argument for this chest source.
-        chestRevealScreen.ShowScreen(chest, -2);
-        
-        AnalyticsTracker.ShopFreechestClaimed();
+        return chest;
     }
 
     public virtual void OnUnavailableChestPressed()

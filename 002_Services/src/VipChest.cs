@@ -39,17 +39,7 @@ public class VipChest : DailyChest
 
     public override void OnAvailableChestPressed()
     {
-        Chest chest = new Chest();
-        chest.TypeStatus = Chest.ETypeStatus.vip_chest;
-        chest.minCoinReward = minCoinReward;
-        chest.maxCoinReward = maxCoinReward;
-        chest.minGemReward = minGemReward;
-        chest.maxGemReward = maxGemReward;
-        chest.minFreeGiftCoins = minFreeGiftCoins;
-        chest.maxFreeGiftCoins = maxFreeGiftCoins;
-        chest.customizationsReward = customizationsRewards;
-        chest.chestOpened = chestOpenedIcon;
-        chest.shouldShowGift = shouldShowFreeGift;
+        Chest chest = NewChest(Chest.ETypeStatus.vip_chest);
 
         // -3 makes the reveal screen restart the VIP chest timer when it closes.
         chestRevealScreen.ShowScreen(chest, -3);
