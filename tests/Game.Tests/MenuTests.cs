@@ -283,7 +283,7 @@ namespace Game.Tests
         [Fact]
         public void Analytics_EventsWithUserProperties_PurchaseRevenue()
         {
-            NewUserState();
+            NewUserState().UserId = 7;
             var prices = ScriptableObject.CreateInstance<AnalyticsIAPUsdPrices>();
             prices.Prices = new[] { new AnalyticsIAPUsdPrice { IAP = EIAPItem.ConsumableGems2, Price = 4.99f } };
             Add<ScriptableObjectHolder>().AnalyticsIAPUsdPrices = prices;
@@ -299,7 +299,7 @@ namespace Game.Tests
 
             GamePreferences.Instance.SetCoins(200, "shop");
             Assert.Equal(("economics_coins_spent", (object)50), (amplitude.Events.Last().Name, amplitude.Events.Last().Properties["amount"]));
-            Assert.Equal(200, amplitude.UserProperties["user_coin_balance"]);
+            Assert.Equal((200, 7), (amplitude.UserProperties["user_coin_balance"], amplitude.UserProperties["user_id"]));
             Assert.Contains("AmplitudeTracker send event \"economics_coins_spent\" with params [ reason=shop amount=50 ]", _logs);
 
             AnalyticsTracker.RegisterPurchase(new[] { EIAPItem.ConsumableGems2, EIAPItem.ConsumableGems2 });
@@ -312,8 +312,10 @@ namespace Game.Tests
             Assert.Equal(sent, amplitude.Events.Count);
             Assert.Contains("Invalid hill number for TutorialHillReached: 3", _logs);
 
-            StartAnalytics();
+            // The next launch replaces the properties the SDK keeps.
+            AnalyticsTracker.Initialize();
             Assert.Equal((4, 2, 12), (GamePreferences.GetUserDayPlaying(), GamePreferences.GetUserSessionToday(), GamePreferences.GetUserSessionTotal()));
+            Assert.Equal(new object[] { 4, 2, 12, 7 }, new[] { "user_day_playing", "user_session_today", "user_session_total", "user_id" }.Select(k => amplitude.UserProperties[k]));
         }
 
         private static SystemNotificationImpl Device(LocalNotificationService service) => (SystemNotificationImpl)Get<ISystemNotification>(service, "_systemNotification");

@@ -64,27 +64,6 @@ public class Amplitude
         Log($"revenue {productId} x{quantity} at {price}");
     }
 
-    /// <summary>
-    /// "add" increments a numeric property (a missing or non-numeric one counts as 0).
-    /// </summary>
-    public void addUserProperty(string property, int value)
-    {
-        UserProperties[property] = (UserProperties.TryGetValue(property, out var old) && old is int number ? number : 0) + value;
-    }
-
-    public void addUserProperty(string property, float value)
-    {
-        UserProperties[property] = (UserProperties.TryGetValue(property, out var old) && old is float number ? number : 0f) + value;
-    }
-
-    /// <summary>
-    /// A string cannot be added to, so it is stored as given.
-    /// </summary>
-    public void addUserProperty(string property, string value)
-    {
-        UserProperties[property] = value;
-    }
-
     public void setUserProperty(string property, int value)
     {
         UserProperties[property] = value;

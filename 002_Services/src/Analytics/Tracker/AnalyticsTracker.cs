@@ -612,37 +612,37 @@ namespace Analytics.Tracker
 		/// </summary>
 		private static void AddUserProperties()
 		{
-			// user_id is added again on every update, not set. All other properties are
-			// overwritten there with setUserProperty.
-			_amplitude.addUserProperty("user_id", GamePreferences.Instance.GetCurrentUserId());
-			_amplitude.addUserProperty("user_day_playing", _analyticsUserData.GetUserDayPlaying());
-			_amplitude.addUserProperty("user_traffic_source", _analyticsUserData.GetUserTrafficSource());
-			_amplitude.addUserProperty("user_session_total", _analyticsUserData.GetUserSessionTotal());
-			_amplitude.addUserProperty("user_session_today", _analyticsUserData.GetUserSessionToday());
-			_amplitude.addUserProperty("user_rank", _analyticsUserData.GetUserRankNumber());
-			_amplitude.addUserProperty("user_rank_position", _analyticsUserData.GetUserRankPosition());
-			_amplitude.addUserProperty("user_total_minutes_played", _analyticsUserData.GetUserTotalMinutesPlayed());
-			_amplitude.addUserProperty("user_number_of_purchases", _analyticsUserData.GetUserNumberOfPurchases());
-			_amplitude.addUserProperty("user_total_purchase_value", _analyticsUserData.GetUserTotalPurchaseValue());
+			// Every property is set, not added, so a later launch replaces the stored values
+			// instead of adding to them.
+			_amplitude.setUserProperty("user_id", GamePreferences.Instance.GetCurrentUserId());
+			_amplitude.setUserProperty("user_day_playing", _analyticsUserData.GetUserDayPlaying());
+			_amplitude.setUserProperty("user_traffic_source", _analyticsUserData.GetUserTrafficSource());
+			_amplitude.setUserProperty("user_session_total", _analyticsUserData.GetUserSessionTotal());
+			_amplitude.setUserProperty("user_session_today", _analyticsUserData.GetUserSessionToday());
+			_amplitude.setUserProperty("user_rank", _analyticsUserData.GetUserRankNumber());
+			_amplitude.setUserProperty("user_rank_position", _analyticsUserData.GetUserRankPosition());
+			_amplitude.setUserProperty("user_total_minutes_played", _analyticsUserData.GetUserTotalMinutesPlayed());
+			_amplitude.setUserProperty("user_number_of_purchases", _analyticsUserData.GetUserNumberOfPurchases());
+			_amplitude.setUserProperty("user_total_purchase_value", _analyticsUserData.GetUserTotalPurchaseValue());
 			// At startup, several values are read from GamePreferences. UpdateUserProperties reads
 			// the same properties through AnalyticsUserData instead.
-			_amplitude.addUserProperty("user_total_best", GamePreferences.Instance.GetEveryLevelBest());
-			_amplitude.addUserProperty("user_driving_experience", GamePreferences.Instance.GetTotalDistance());
+			_amplitude.setUserProperty("user_total_best", GamePreferences.Instance.GetEveryLevelBest());
+			_amplitude.setUserProperty("user_driving_experience", GamePreferences.Instance.GetTotalDistance());
 			// VIP status is sent as a string both here and in updates, so the property keeps a
 			// single type.
-			_amplitude.addUserProperty("user_is_vip", GamePreferences.Instance.UserVip.ToString());
-			_amplitude.addUserProperty("user_coin_balance", GamePreferences.Instance.GetCoins());
-			_amplitude.addUserProperty("user_gem_balance", GamePreferences.Instance.GetGems());
-			_amplitude.addUserProperty("user_ticket_balance", GamePreferences.Instance.GetTickets());
-			_amplitude.addUserProperty("user_vehicles_unlocked", _analyticsUserData.GetUserVehiclesPurchased());
-			_amplitude.addUserProperty("user_levels_unlocked", _analyticsUserData.GetUserUnlockedLevelsCount());
-			_amplitude.addUserProperty("user_session_interstitials_shown", 0);
-			_amplitude.addUserProperty("user_session_rewardedvideos_shown", 0);
+			_amplitude.setUserProperty("user_is_vip", GamePreferences.Instance.UserVip.ToString());
+			_amplitude.setUserProperty("user_coin_balance", GamePreferences.Instance.GetCoins());
+			_amplitude.setUserProperty("user_gem_balance", GamePreferences.Instance.GetGems());
+			_amplitude.setUserProperty("user_ticket_balance", GamePreferences.Instance.GetTickets());
+			_amplitude.setUserProperty("user_vehicles_unlocked", _analyticsUserData.GetUserVehiclesPurchased());
+			_amplitude.setUserProperty("user_levels_unlocked", _analyticsUserData.GetUserUnlockedLevelsCount());
+			_amplitude.setUserProperty("user_session_interstitials_shown", 0);
+			_amplitude.setUserProperty("user_session_rewardedvideos_shown", 0);
 		}
 		
 		private static void UpdateUserProperties()
 		{
-			_amplitude.addUserProperty("user_id", GamePreferences.Instance.GetCurrentUserId());
+			_amplitude.setUserProperty("user_id", GamePreferences.Instance.GetCurrentUserId());
 			_amplitude.setUserProperty("user_rank", _analyticsUserData.GetUserRankNumber());
 			_amplitude.setUserProperty("user_rank_position", _analyticsUserData.GetUserRankPosition());
 			_amplitude.setUserProperty("user_total_best", _analyticsUserData.GetUserTotalBest());
