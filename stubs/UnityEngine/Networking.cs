@@ -10,7 +10,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         // No proxy: requests go straight to the host named in the URL.
         private static readonly HttpClient Client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = Timeout.InfiniteTimeSpan };
@@ -36,6 +36,9 @@ namespace UnityEngine.Networking
         public bool isHttpError { get { return !isNetworkError && responseCode >= 400; } }
 
         public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerBuffer() }; }
+
+        /// <summary>Releases the handlers; the engine frees their native buffers here.</summary>
+        public void Dispose() { uploadHandler = null; downloadHandler = null; }
 
         public void SetRequestHeader(string name, string value) { _requestHeaders[name] = value; }
 

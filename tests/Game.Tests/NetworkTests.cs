@@ -72,6 +72,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFailedCountryRequestStillFinishesTheSignIn()
+        {
+            var server = StartServer();
+            // The session ends between the status answer and the country request.
+            Application.LogCallback expire = (text, stackTrace, type) =>
+            {
+                if (text.Contains("receive response from " + RequestUrlConsts.CRUID_STATUS))
+                    server.ExpireTokens();
+            };
+            Application.logMessageReceived += expire;
+            try
+            {
+                SignIn(server);
+            }
+            finally
+            {
+                Application.logMessageReceived -= expire;
+            }
+            Assert.Null(UserStateOfGame().Country);
+        }
+
+        [Fact]
         public void ARejectedTokenDropsItAndSignsInAgainAfterTheWait()
         {
             var server = StartServer();

@@ -88,6 +88,7 @@ namespace Game.Tests
             var fresh = NewUserState();
             new UserStateDeserializer(fresh).UpdateLocalModel(message);
             AssertEverything(GamePreferences.Instance);
+            Assert.Equal("PT", GamePreferences.Instance.UserCountry);
             Assert.Equal(Bytes(UserStateSerializer.Serialize(state)), Bytes(UserStateSerializer.Serialize(fresh)));
         }
 

@@ -64,6 +64,10 @@ namespace Services.Cruid
                                 {
                                     _userState.Country = msg.Value;
                                     SetAuthorizationProgress(progressCallback, EAuthorizationProgress.Finish);
+                                },
+                                () =>
+                                {
+                                    SetAuthorizationProgress(progressCallback, EAuthorizationProgress.Finish);
                                 });
                         }
                         else

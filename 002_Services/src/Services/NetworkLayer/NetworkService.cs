@@ -129,7 +129,7 @@ namespace Services.NetworkLayer
             {
                 while (true)
                 {
-                    var www = UnityWebRequest.Get(CheckInternetConnectionUrl);
+                    using var www = UnityWebRequest.Get(CheckInternetConnectionUrl);
                     yield return www.SendWebRequest();
                     if (!www.isNetworkError)
                     {
@@ -161,7 +161,7 @@ namespace Services.NetworkLayer
                     yield return new WaitForSeconds(step * NETWORK_ERROR_TIMEOUT_STEP);
                 }
 
-                var www = PrepareWebRequst(request);
+                using var www = PrepareWebRequst(request);
                 yield return www.SendWebRequest();
                 // The failed request is not re-queued. Its error callback fires once and the queue
                 // pauses until WaitForInternetConnection succeeds.

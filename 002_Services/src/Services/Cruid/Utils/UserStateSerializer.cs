@@ -51,6 +51,8 @@ namespace Services.Cruid.Utils
                 message.Name = state.Name;
             }
 
+            message.Country = state.Country;
+
             if(state.CurrentSpecialOfferIndex != null)
             { 
                 message.CurrentSpecialOfferIndex = state.CurrentSpecialOfferIndex;
