@@ -104,8 +104,6 @@ public class ChestDialogue : Dialogue, MissingCoinsDialogue.MissingCoinsListener
 		this.customizations.Initialize(chest.customizationsRewards);
 		this.chestText.text = LocalizationService.Instance.GetTextByKey("free_chest");
 		this.chestIcon.sprite = chest.chestClosedIcon;
-		// The zero branch hides coinRewards, but the other branch never shows it again. Once
-		// hidden, the panel stays hidden on later opens of this dialogue.
 		if (chest.maxCoinReward == 0)
 		{
 			this.coinRewards.gameObject.SetActive(false);
@@ -113,6 +111,7 @@ public class ChestDialogue : Dialogue, MissingCoinsDialogue.MissingCoinsListener
 		}
 		else
 		{
+			this.coinRewards.gameObject.SetActive(true);
 			this.coinsText.text = chest.minCoinReward.FormatToString() + " - " + chest.maxCoinReward.FormatToString();
 		}
 		if (chest.maxGemReward == 0)
@@ -149,6 +148,7 @@ public class ChestDialogue : Dialogue, MissingCoinsDialogue.MissingCoinsListener
 		}
 		else
 		{
+			this.coinRewards.gameObject.SetActive(true);
 			this.coinsText.text = chest.minCoinReward.FormatToString() + " - " + chest.maxCoinReward.FormatToString();
 		}
 		if (chest.maxGemReward == 0)
@@ -218,6 +218,7 @@ public class ChestDialogue : Dialogue, MissingCoinsDialogue.MissingCoinsListener
 		}
 		else
 		{
+			this.coinRewards.gameObject.SetActive(true);
 			this.coinsText.text = this.chest.minCoinReward.FormatToString() + " - " + this.chest.maxCoinReward.FormatToString();
 		}
 		if (this.chest.maxGemReward == 0)

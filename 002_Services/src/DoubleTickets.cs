@@ -146,7 +146,7 @@ public class DoubleTickets : MonoBehaviour, MissingGemsDialogue.MissingGemsListe
     {
         AudioController.instance.PlaySliderTick();
         canPlaySound = false;
-        yield return new WaitForSeconds(0.1f);
+        yield return new WaitForSecondsRealtime(0.1f);
         canPlaySound = true;
     }
 

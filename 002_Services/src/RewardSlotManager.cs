@@ -103,14 +103,13 @@ public class RewardSlotManager : MonoBehaviour
             print("REWARD: Added a customization reward with rarity - " + customizationReward.rarity.ToString());
         }
         // Index -1 is the paid path: one guaranteed slot at the chest's guaranteed rarity, then
-        // two rolled slots. With coins, gift and gems also present, that reaches the five-slot
-        // maximum SetUpSlots handles.
+        // up to two rolled slots, as many as the five slots SetUpSlots handles still hold.
         if (revealScreen.index == -1)
         {
             // Chance and display chance of 1 are passed but never read on the paid path;
             // InitializeSlot skips the chance roll when index is -1.
             slots.Add(new SlotMeta(SlotMeta.Type.CUSTOMIZATION, chest.guaranteedReward, 1, 1));
-            for (int i = 0; i < 2; i++)
+            for (int i = 0; i < 2 && slots.Count < 5; i++)
             {
                 // Availability is checked for all three rarities before the roll, so a band whose
                 // rarity has nothing left to unlock can fall back to another rarity instead of
@@ -215,7 +214,7 @@ public class RewardSlotManager : MonoBehaviour
         {
             // Picks one of the chest's customization entries for a normal chest. The integer
             // overload of Random.Range excludes its upper bound.
-            int random = UnityEngine.Random.Range(0, customizations.ToArray().Length - 1);
+            int random = UnityEngine.Random.Range(0, customizations.ToArray().Length);
             print("REWARD: Random number to pick a random rarity out of the options - " + random + " our of capacity of " + customizations.ToArray().Length);
             slots.Add(customizations[random]);
         }
@@ -450,8 +449,9 @@ public class RewardSlotManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The first press while revealing only skips. After all slots are revealed, one press saves
-    /// the rewards. pressedOnce blocks a second save until Initialize runs again.
+    /// The first press while revealing only skips, and later presses wait for Done. After all
+    /// slots are revealed, one press saves the rewards. pressedOnce blocks a second save until
+    /// Initialize runs again.
     /// </summary>
     public void OnButtonPressed()
     {
@@ -461,7 +461,7 @@ public class RewardSlotManager : MonoBehaviour
             {
                 hasRevealedAll = true;
             }
-            else
+            else if (buttonDone.activeSelf)
             {
                 pressedOnce = true;
                 // Only revealed slots are saved, so unused slots and emptied customization slots
@@ -560,15 +560,21 @@ public class RewardSlotManager : MonoBehaviour
                             if(_demoItemCounter == 0)
                             {
                                 RewardCustomization.CustomizationRewardMeta reward1 = GetDemoLevelItems(meta, 0);
-                                takenRewards.Add(reward1);
-                                rewardSlot.RevealCustomizationReward(chest, reward1);
+                                if (reward1 != null)
+                                {
+                                    takenRewards.Add(reward1);
+                                    rewardSlot.RevealCustomizationReward(chest, reward1);
+                                }
                                 _demoItemCounter++;
                             }
                             else
                             {
                                 RewardCustomization.CustomizationRewardMeta reward2 = GetDemoLevelItems(meta, 1);
-                                takenRewards.Add(reward2);
-                                rewardSlot.RevealCustomizationReward(chest, reward2);
+                                if (reward2 != null)
+                                {
+                                    takenRewards.Add(reward2);
+                                    rewardSlot.RevealCustomizationReward(chest, reward2);
+                                }
                             }
                         }
                         else if (random <= slotMeta.chance / 100f)

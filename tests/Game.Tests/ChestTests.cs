@@ -167,8 +167,10 @@ namespace Game.Tests
             (vehicles.vehiclePaintJobs, vehicles.vehicleWheels) = (new List<VehiclePaintJobs>(), new List<VehicleWheels>());
             Save(1, State.OPENED, DateTime.UtcNow);
             BuildChestScreen();
-            _manager.chest1.customizationsReward = new[] { new Chest.CustomizationReward { rarity = ItemRarity.COMMON, chance = 100 } };
+            // Of the chest's two entries, the seed picks the last one, the common one.
+            _manager.chest1.customizationsReward = new[] { ItemRarity.RARE, ItemRarity.COMMON }.Select(r => new Chest.CustomizationReward { rarity = r, chance = 100 }).ToArray();
             var m = _reveal.slotManager;
+            UnityEngine.Random.InitState(0);
             Get<ChestOpenedState>(_slots.chest1, "openedState").OnButtonPressed();
 
             // Coins, the free gift, gems and the chef's hat: slots 1 to 4, one per interval.
@@ -177,6 +179,8 @@ namespace Game.Tests
             Assert.False(m.slot2.isRevealed);
             Run(0.6f);
             Assert.True(m.slot2.isRevealed && !m.slot3.isRevealed);
+            // A second Skip before the rest is revealed saves nothing yet.
+            m.OnButtonPressed();
             m.OnButtonPressed();
             Assert.True(RunUntil(() => m.buttonDone.activeSelf, 1.1f));
             Assert.True(m.slot4.isRevealed && !m.slot5.isRevealed && !m.buttonSkip.activeSelf);
@@ -227,6 +231,24 @@ namespace Game.Tests
             Assert.True(prefs.IsCostumePartUnlocked(pope, ECostumePart.Prop) && prefs.IsVehiclePaintJobUnlocked(EPaintJobType.btr_black) && prefs.IsVehicleWheelUnlocked(EWheelType.jeep_wheel_2));
         }
 
+        [Fact]
+        public void Reveal_PaidChestRollsOnlyAsManySlotsAsTheScreenHolds()
+        {
+            var chef = ScriptableObject.CreateInstance<PlayerCostumeSetting>();
+            SetAll(chef, ("_costumeType", ECostumeType.Chef), ("_costumeRarity", ItemRarity.COMMON), ("_hat", Resources.Load<Sprite>("hat")), ("_prop", Resources.Load<Sprite>("prop")));
+            Add<PlayerCustomizations>().costumes = new List<PlayerCostumeSetting> { chef };
+            var vehicles = Add<VehicleCustomizations>();
+            (vehicles.vehiclePaintJobs, vehicles.vehicleWheels) = (new List<VehiclePaintJobs>(), new List<VehicleWheels>());
+            var rolls = new[] { ItemRarity.COMMON, ItemRarity.RARE, ItemRarity.LEGENDARY }.Select(r => new Chest.CustomizationReward { rarity = r, chance = r == ItemRarity.COMMON ? 100 : 0 }).ToArray();
+            var paid = new Chest { maxCoinReward = 10, minFreeGiftCoins = 7, maxFreeGiftCoins = 7, shouldShowGift = true, maxGemReward = 5, guaranteedReward = ItemRarity.COMMON, customizationsReward = rolls };
+
+            // Coins, gift, gems, the guaranteed item and one roll: the five slots.
+            ClaimAndClose(() => _reveal.ShowScreen(paid, -1));
+            var m = _reveal.slotManager;
+            Assert.True(new[] { m.slot1, m.slot2, m.slot3, m.slot4, m.slot5 }.All(slot => slot.isRevealed));
+            Assert.True(GamePreferences.Instance.IsCostumePartUnlocked(chef, ECostumePart.Hat) && GamePreferences.Instance.IsCostumePartUnlocked(chef, ECostumePart.Prop));
+        }
+
         private static T Hidden<T>() where T : Component
         {
             var go = new GameObject(typeof(T).Name);
@@ -260,11 +282,16 @@ namespace Game.Tests
             Assert.True(free.unavailableChest.activeSelf && !free.availableChest.activeSelf);
             Assert.StartsWith("18:59:", free.timerText.text);
             Assert.True(vip.unavailableChest.activeSelf);
+            // A preview without coins hides the coin panel; the next one with coins shows it again.
+            free.maxCoinReward = 0;
             free.OnUnavailableChestPressed();
             Run(0.1f);
             Assert.StartsWith("18:59:", _dialogue.timeText.text);
+            Assert.False(_dialogue.coinRewards.activeSelf);
+            free.maxCoinReward = 10;
             vip.OnUnavailableChestPressed();
             Assert.Equal(LocalizationService.Instance.GetTextByKey("chest_unavailable"), _dialogue.timeText.text);
+            Assert.True(_dialogue.coinRewards.activeSelf);
 
             GamePreferences.Instance.UserFreeChestTime = DateTime.UtcNow.AddHours(-21);
             _user.DirectUpdateVip(true);
