@@ -129,7 +129,7 @@ public class AirDetector : MonoBehaviour
 
     /// <summary>
     /// Gravity moves from groundedGravity to airingGravity as the vehicle rises: with the defaults
-    /// 1 and 0.85 and maxJumpHeight 10, ground 4 below gives a factor of 0.6 and gravity 0.91.
+    /// 1 and 0.85 and maxJumpHeight 10, ground 4 below gives a factor of 0.4 and gravity 0.94.
     /// </summary>
     void SetAirSettings()
     {
@@ -140,7 +140,7 @@ public class AirDetector : MonoBehaviour
         if(groundRaycast.collider != null)
         {
             // The clamp keeps the factor within 0 to 1 whatever the hit distance.
-            gravityLerpAmount = Mathf.Clamp01( 1 - (groundRaycast.distance / maxJumpHeight));
+            gravityLerpAmount = Mathf.Clamp01(groundRaycast.distance / maxJumpHeight);
 
             if (showDebugRays)
             {

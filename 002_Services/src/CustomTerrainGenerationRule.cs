@@ -84,13 +84,13 @@ public class CustomTerrainGenerationRule : MonoBehaviour, ICustomGenerator
         }
         
         
-        // Index 1 starts a new track, so per-track counters restart. nextSegmentWidth 0 forces a
-        // new run to be rolled below.
+        // Index 1 starts a new track, so per-track counters restart. The first run takes
+        // firstSegmentWidth; 0 rolls a new run below.
         if (index == 1)
         {
             // reset some variables when a new track is being generated
             currentDistance = blockSize;
-            nextSegmentWidth = 0;
+            nextSegmentWidth = firstSegmentWidth;
             noiseIndex = 0;
         }
 
@@ -127,16 +127,16 @@ public class CustomTerrainGenerationRule : MonoBehaviour, ICustomGenerator
         else if (nextSegmentWidth - quick_terrain.block_size < 0)
         {
             // if the remaining bridge length < block length, adjust block size to match the bridging length
-            quick_terrain.block_size = Mathf.Clamp(Mathf.RoundToInt(Mathf.Abs(nextSegmentWidth - quick_terrain.block_size)), minBlockSize, blockSize);
+            quick_terrain.block_size = Mathf.Clamp(Mathf.RoundToInt(nextSegmentWidth), minBlockSize, blockSize);
             // Runs when less than a full block remains. The final block is shrunk to the
-            // remainder, rounded and clamped to the range minBlockSize to blockSize, e.g. 3.4 left
-            // with block 10 gives 7.
+            // remainder, rounded and clamped to the range minBlockSize to blockSize, e.g. 6.4 left
+            // with block 10 gives 6.
             quick_terrain.segments = Mathf.RoundToInt(quick_terrain.block_size * blockResolution);
             
             nextSegmentWidth = 0;
             
-            // Distance advances by minBlockSize here, not by the shrunk block's actual width.
-            currentDistance += minBlockSize;
+            // Distance advances by the shrunk block's width.
+            currentDistance += quick_terrain.block_size;
             
             // update terrain slope for the next block
             // lerp slope between distance values

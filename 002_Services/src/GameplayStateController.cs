@@ -201,9 +201,8 @@ public class GameplayStateController : MonoBehaviour
 	private void SaveTextureAsImage(Texture2D texture, string fileName)
 	{
 		byte[] array = texture.EncodeToPNG();
-		// OpenOrCreate does not truncate, so a shorter PNG leaves old trailing bytes from an
-		// earlier, larger file.
-		FileStream fileStream = File.Open(Application.persistentDataPath + "/" + fileName, FileMode.OpenOrCreate);
+		// Create truncates an earlier, larger file.
+		FileStream fileStream = File.Open(Application.persistentDataPath + "/" + fileName, FileMode.Create);
 		BinaryWriter binaryWriter = new BinaryWriter(fileStream);
 		binaryWriter.Write(array);
 		fileStream.Close();

@@ -284,7 +284,7 @@ namespace Game.Tests
             DriveTo(10, 4.5f);
             Run(2.5f);
             Assert.True(air.isAiring && CoinCollector.trickCoins == 10);
-            Assert.Equal(1f - 0.15f * 0.55f, rb.gravityScale, 3);
+            Assert.Equal(1f - 0.15f * 0.45f, rb.gravityScale, 3);
             DriveTo(10);
             Assert.True(!air.isAiring && !air.isOneWheelGrounded && rb.gravityScale == 1f);
         }
@@ -357,7 +357,7 @@ namespace Game.Tests
             var terrain = Off().AddComponent<QuickTerrain>();
             NoiseList steep = new NoiseList(), rough = new NoiseList();
             Wire(terrain.gameObject.AddComponent<CustomTerrainGenerationRule>(), "bridgeBlocks", new[] { new CustomBlock { prefab = Off(), width = 8 } },
-                "minSegmentWidth", 25f, "maxSegmentWidth", 25f, "blockSize", 10f, "blockResolution", 2f, "minBlockSize", 4f, "targetSlopeValue", 0.5f, "targetSlopeDistance", 100f,
+                "minSegmentWidth", 26f, "maxSegmentWidth", 26f, "blockSize", 10f, "blockResolution", 2f, "minBlockSize", 4f, "targetSlopeValue", 0.5f, "targetSlopeDistance", 100f,
                 "noiseSamples", new List<Sample> { new Sample { noise = steep, placementDistance = 20 }, new Sample { noise = rough, placementDistance = 50 } });
             terrain.items = new[] { new QuickTerrain.ItemPlacement { prefab = new GameObject("Coin Bag") } };
             terrain.generate_ahead = 90;
@@ -368,13 +368,13 @@ namespace Game.Tests
             terrain.gameObject.SetActive(true);
             Run(0.1f);
 
-            // Runs of 25 in blocks of 10 (the last one cut), a bridge of 8 before each new run.
-            Assert.Equal(new float[] { 10, 10, 10, 10, 5, 8, 10, 10, 10, 5 }, blocks.Take(10).Select(b => b.block.points.Last().x - b.block.points[0].x));
-            Assert.Equal(new[] { 21, 21, 21, 21, 11 }, blocks.Take(5).Select(b => b.block.points.Length));
-            Assert.Equal(new[] { 0.05f, 0.1f, 0.15f, 0.17f }, blocks.Skip(1).Take(4).Select(b => b.slope));
+            // Runs of 26 in blocks of 10 (the last one cut to what is left), a bridge of 8 before each new run.
+            Assert.Equal(new float[] { 10, 10, 10, 10, 6, 8, 10, 10, 10, 6 }, blocks.Take(10).Select(b => b.block.points.Last().x - b.block.points[0].x));
+            Assert.Equal(new[] { 21, 21, 21, 21, 13 }, blocks.Take(5).Select(b => b.block.points.Length));
+            Assert.Equal(new[] { 0.05f, 0.1f, 0.15f, 0.18f }, blocks.Skip(1).Take(4).Select(b => b.slope));
             Assert.Equal(new[] { steep, steep, rough }, new[] { blocks[2].noise, blocks[6].noise, blocks[8].noise });
             // Coin bags before 45 m, the distance already collected on the level, are removed.
-            Assert.Equal(items.Where(i => i.index >= 7).Select(i => i.index), items.Where(i => i.item != null).Select(i => i.index));
+            Assert.Equal(items.Where(i => i.index >= 6).Select(i => i.index), items.Where(i => i.item != null).Select(i => i.index));
         }
     }
 }
