@@ -3,7 +3,6 @@ using ProtoBuf.Meta;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Xml.Serialization;
 using Transport.Messages.Common;
 using Transport.Messages.Model.User;
 using Transport.Messages.Requests.Authorization;
@@ -59,23 +58,23 @@ public sealed class PBSerializator : TypeModel
 		// cast the value to the wrong type and throw.
 		switch(key)
 		{
-			case 0: Write((global::Transport.Messages.Common.BooleanStringMessage)value, dest); break;
-			case 1: Write((global::Transport.Messages.Common.IntMessage)value, dest); break;
-			case 2: Write((global::Transport.Messages.Common.StringMessage)value, dest); break;
-			case 3: Write((global::Transport.Messages.Common.TwoIntMessage)value, dest); break;
-			case 4: Write((global::Transport.Messages.Model.User.UserStateMessage)value, dest); break;
-			case 5: Write((global::Transport.Messages.Model.User.BestDistanceMessage)value, dest); break;
-			case 6: Write((global::Transport.Messages.Model.User.CollectedCoinBagMessage)value, dest); break;
-			case 7: Write((global::Transport.Messages.Model.User.DrivingExperienceMessage)value, dest); break;
-			case 8: Write((global::Transport.Messages.Model.User.PurchasedChestMessage)value, dest); break;
-			case 9: Write((global::Transport.Messages.Model.User.VehicleMessage)value, dest); break;
-			case 10: Write((global::Transport.Messages.Model.User.UserTransferMessage)value, dest); break;
-			case 11: Write((global::Transport.Messages.Requests.Authorization.AuthorizationRequestMessage)value, dest); break;
-			case 12: Write((global::Transport.Messages.Requests.Leaderboards.LevelLeaderboardRequestMessage)value, dest); break;
-			case 13: Write((global::Transport.Messages.Requests.Leaderboards.RankLeaderboardRequestMessage)value, dest); break;
-			case 14: Write((global::Transport.Messages.Responses.Authorization.AuthorizationResponseMessage)value, dest); break;
-			case 15: Write((global::Transport.Messages.Responses.Leaderboards.LeaderboardResponseMessage)value, dest); break;
-			case 16: Write((global::Transport.Messages.Responses.Leaderboards.LeaderboardResponseItemMessage)value, dest); break;
+			case 0: Write((BooleanStringMessage)value, dest); break;
+			case 1: Write((IntMessage)value, dest); break;
+			case 2: Write((StringMessage)value, dest); break;
+			case 3: Write((TwoIntMessage)value, dest); break;
+			case 4: Write((UserStateMessage)value, dest); break;
+			case 5: Write((BestDistanceMessage)value, dest); break;
+			case 6: Write((CollectedCoinBagMessage)value, dest); break;
+			case 7: Write((DrivingExperienceMessage)value, dest); break;
+			case 8: Write((PurchasedChestMessage)value, dest); break;
+			case 9: Write((VehicleMessage)value, dest); break;
+			case 10: Write((UserTransferMessage)value, dest); break;
+			case 11: Write((AuthorizationRequestMessage)value, dest); break;
+			case 12: Write((LevelLeaderboardRequestMessage)value, dest); break;
+			case 13: Write((RankLeaderboardRequestMessage)value, dest); break;
+			case 14: Write((AuthorizationResponseMessage)value, dest); break;
+			case 15: Write((LeaderboardResponseMessage)value, dest); break;
+			case 16: Write((LeaderboardResponseItemMessage)value, dest); break;
 		}
 	}
 
@@ -86,23 +85,23 @@ public sealed class PBSerializator : TypeModel
 		// holds.
 		switch(key)
 		{
-			case 0: return Read((global::Transport.Messages.Common.BooleanStringMessage)value, source);
-			case 1: return Read((global::Transport.Messages.Common.IntMessage)value, source);
-			case 2: return Read((global::Transport.Messages.Common.StringMessage)value, source);
-			case 3: return Read((global::Transport.Messages.Common.TwoIntMessage)value, source);
-			case 4: return Read((global::Transport.Messages.Model.User.UserStateMessage)value, source);
-			case 5: return Read((global::Transport.Messages.Model.User.BestDistanceMessage)value, source);
-			case 6: return Read((global::Transport.Messages.Model.User.CollectedCoinBagMessage)value, source);
-			case 7: return Read((global::Transport.Messages.Model.User.DrivingExperienceMessage)value, source);
-			case 8: return Read((global::Transport.Messages.Model.User.PurchasedChestMessage)value, source);
-			case 9: return Read((global::Transport.Messages.Model.User.VehicleMessage)value, source);
-			case 10: return Read((global::Transport.Messages.Model.User.UserTransferMessage)value, source);
-			case 11: return Read((global::Transport.Messages.Requests.Authorization.AuthorizationRequestMessage)value, source);
-			case 12: return Read((global::Transport.Messages.Requests.Leaderboards.LevelLeaderboardRequestMessage)value, source);
-			case 13: return Read((global::Transport.Messages.Requests.Leaderboards.RankLeaderboardRequestMessage)value, source);
-			case 14: return Read((global::Transport.Messages.Responses.Authorization.AuthorizationResponseMessage)value, source);
-			case 15: return Read((global::Transport.Messages.Responses.Leaderboards.LeaderboardResponseMessage)value, source);
-			case 16: return Read((global::Transport.Messages.Responses.Leaderboards.LeaderboardResponseItemMessage)value, source);
+			case 0: return Read((BooleanStringMessage)value, source);
+			case 1: return Read((IntMessage)value, source);
+			case 2: return Read((StringMessage)value, source);
+			case 3: return Read((TwoIntMessage)value, source);
+			case 4: return Read((UserStateMessage)value, source);
+			case 5: return Read((BestDistanceMessage)value, source);
+			case 6: return Read((CollectedCoinBagMessage)value, source);
+			case 7: return Read((DrivingExperienceMessage)value, source);
+			case 8: return Read((PurchasedChestMessage)value, source);
+			case 9: return Read((VehicleMessage)value, source);
+			case 10: return Read((UserTransferMessage)value, source);
+			case 11: return Read((AuthorizationRequestMessage)value, source);
+			case 12: return Read((LevelLeaderboardRequestMessage)value, source);
+			case 13: return Read((RankLeaderboardRequestMessage)value, source);
+			case 14: return Read((AuthorizationResponseMessage)value, source);
+			case 15: return Read((LeaderboardResponseMessage)value, source);
+			case 16: return Read((LeaderboardResponseItemMessage)value, source);
 			// An unknown key yields null instead of throwing.
 			default: return null;
 		}
