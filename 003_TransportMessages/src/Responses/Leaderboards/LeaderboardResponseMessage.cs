@@ -1,10 +1,7 @@
 namespace Transport.Messages.Responses.Leaderboards{
-    using System.Collections;
     using System.Collections.Generic;
     
     using ProtoBuf;
-
-    using Transport.Messages.Common;
 
     [ProtoContract]
     public class LeaderboardResponseMessage
