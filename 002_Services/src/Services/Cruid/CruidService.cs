@@ -90,8 +90,8 @@ namespace Services.Cruid
             _networkService.SendRequest<UserTransferMessage>(RequestUrlConsts.CRUID_GET, null, 
                 (msg) =>
                 {
-                    var utils = new UserStateDeserializer(_userState);
-                    utils.UpdateLocalModel(msg.UserState);
+                    var deserializer = new UserStateDeserializer(_userState);
+                    deserializer.UpdateLocalModel(msg.UserState);
                     
                     SetDataKey(msg.DataKey);
                     

@@ -227,7 +227,7 @@ namespace Services.NetworkLayer
             // A null message sends an empty POST body with no content type.
             if (request.Message != null)
             {
-                bytes = DeserializeMessage(request.Message);
+                bytes = SerializeMessage(request.Message);
                 var uploadHandler = new UploadHandlerRaw(bytes);
                 uploadHandler.contentType = "application/x-protobuf";
                 www.uploadHandler = uploadHandler;
@@ -238,7 +238,7 @@ namespace Services.NetworkLayer
             return www;
         }
 
-        private byte[] DeserializeMessage(object message)
+        private byte[] SerializeMessage(object message)
         {
             if (message != null)
             {

@@ -149,9 +149,9 @@ namespace Services.Cruid.Utils
         private static void FillBestDistances(UserStateMessage message, UserState state)
         {
             List<BestDistanceMessage> bestDistanceMessages = new List<BestDistanceMessage>();
-            foreach (Model.User.Parts.BestDistanceItem experienceItem in state.BestDistancesState.Items)
+            foreach (Model.User.Parts.BestDistanceItem bestDistanceItem in state.BestDistancesState.Items)
             {
-                bestDistanceMessages.Add(new BestDistanceMessage((int) experienceItem.Level, (int) experienceItem.VehicleType, experienceItem.Distance));
+                bestDistanceMessages.Add(new BestDistanceMessage((int) bestDistanceItem.Level, (int) bestDistanceItem.VehicleType, bestDistanceItem.Distance));
             }
             message.BestDistance = bestDistanceMessages;
         }
