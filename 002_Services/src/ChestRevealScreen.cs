@@ -108,12 +108,12 @@ public class ChestRevealScreen : MonoBehaviour
 		if (this.index == -2)
 		{
 			DateTime now = DateTime.UtcNow;
-			GamePreferences.Instance.UserFreeChestTime = new DateTime?(now);
+			GamePreferences.Instance.UserFreeChestTime = now;
 			Services.NotificationService.LocalNotificationService.Instance.FreeChestReadyNotification(now);
 		}
 		if (this.index == -3)
 		{
-			GamePreferences.Instance.UserVipChestTime = new DateTime?(DateTime.UtcNow);
+			GamePreferences.Instance.UserVipChestTime = DateTime.UtcNow;
 		}
 	}
 }

@@ -14,7 +14,7 @@ public class Coin : CollectableItem
     RectTransform coinCollector;           // rt, to get the position of the coinCollector object
     Vector2 coinsCollectedPosition;        // Converted position for CoinCollector - to pixel and flip for the collectableCam
 
-    Vector3 temp;                          // Vector 3, used for calcluating fly animation
+    Vector3 flyPosition;                          // Vector 3, used for calcluating fly animation
     Vector3 velocity;                      //                  -||-
     bool hasReachedTarget;                 //                  -||-
     public float fadeDuration;             // Coin fly animation duration after it reaches the target
@@ -68,9 +68,9 @@ public class Coin : CollectableItem
             // with a growing t speeds up, and once flyAccum reaches flyDuration the coin snaps
             // onto the target.
             flyAccum += Time.deltaTime;
-            temp = Vector3.Lerp(transform.position, targetPosition, Mathf.Clamp01(flyAccum / flyDuration));
-            temp.z = 0;
-            transform.position = temp;
+            flyPosition = Vector3.Lerp(transform.position, targetPosition, Mathf.Clamp01(flyAccum / flyDuration));
+            flyPosition.z = 0;
+            transform.position = flyPosition;
 
             // The flag keeps the coroutine from starting twice while the coin keeps following the
             // target.

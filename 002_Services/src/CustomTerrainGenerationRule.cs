@@ -62,9 +62,9 @@ public class CustomTerrainGenerationRule : MonoBehaviour, ICustomGenerator
         quick_terrain.on_item_generated += MyItemGenerationHandler;
         
         bridgeBlockSet = new CustomBlockSet();
-        foreach (var VARIABLE in bridgeBlocks)
+        foreach (var bridgeBlock in bridgeBlocks)
         {
-            bridgeBlockSet.add_item(VARIABLE);
+            bridgeBlockSet.add_item(bridgeBlock);
         }
     }
 

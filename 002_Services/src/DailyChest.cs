@@ -67,11 +67,11 @@ public class DailyChest : MonoBehaviour
 
     protected virtual string GetRemainingTime()
     {
-        DateTime? testTime = GamePreferences.Instance.UserFreeChestTime;
+        DateTime? lastClaimTime = GamePreferences.Instance.UserFreeChestTime;
         // Having no stored claim time counts as claimable.
-        if(testTime != null)
+        if(lastClaimTime != null)
         {
-            DateTime lastCheckedTime = (DateTime)testTime;
+            DateTime lastCheckedTime = (DateTime)lastClaimTime;
             TimeSpan timeUntilNextFreeChest = new TimeSpan(hours, minutes, 0);
             DateTime timeCanGetNextFreeChest = lastCheckedTime.Add(timeUntilNextFreeChest);
 

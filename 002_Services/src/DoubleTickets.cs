@@ -97,21 +97,21 @@ public class DoubleTickets : MonoBehaviour, MissingGemsDialogue.MissingGemsListe
     {
         // No stored claim time means the VIP bonus has never been claimed, so it is offered at
         // once.
-        DateTime? nullable = GamePreferences.Instance.UserVipDoubleTicketsTime;
-        if (!nullable.HasValue)
+        DateTime? lastClaimTime = GamePreferences.Instance.UserVipDoubleTicketsTime;
+        if (!lastClaimTime.HasValue)
         {
             vipButtonImage.sprite = vipEnabled;
             vipButtonText.text = "+" + vipMinuteReward + " " + LocalizationService.Instance.GetTextByKey("time_minutes_long");
             return;
         }
-        DateTime value = nullable.Value;
-        TimeSpan span21 = new TimeSpan(this.vipIntervalHours, 0, 0);
-        DateTime d = value.Add(span21);
+        DateTime claimTime = lastClaimTime.Value;
+        TimeSpan vipInterval = new TimeSpan(this.vipIntervalHours, 0, 0);
+        DateTime nextClaimTime = claimTime.Add(vipInterval);
         // The elapsed fields push "now" forward to test timers without waiting; left at zero they
         // have no effect.
-        DateTime t = DateTime.UtcNow.Add(new TimeSpan(this.elapsedHours, this.elapsedMinutes, this.elapsedSeconds));
-        TimeSpan span = d.Subtract(t);
-        if (span.TotalSeconds <= 0.0)
+        DateTime now = DateTime.UtcNow.Add(new TimeSpan(this.elapsedHours, this.elapsedMinutes, this.elapsedSeconds));
+        TimeSpan timeUntilNextClaim = nextClaimTime.Subtract(now);
+        if (timeUntilNextClaim.TotalSeconds <= 0.0)
         {
             vipButtonImage.sprite = vipEnabled;
             vipButtonText.text = "+" + vipMinuteReward + " " + LocalizationService.Instance.GetTextByKey("time_minutes_long");
@@ -121,7 +121,7 @@ public class DoubleTickets : MonoBehaviour, MissingGemsDialogue.MissingGemsListe
             vipButtonImage.sprite = vipDisabled;
             // Only Hours, Minutes and Seconds are shown, so an interval of 24 hours or more would
             // lose its days part.
-            vipButtonText.text = "+" + this.vipMinuteReward + " " + LocalizationService.Instance.GetTextByKey("time_minutes_long") + " / " + ExtensionMethods.FormatTime(span.Hours, span.Minutes, span.Seconds);
+            vipButtonText.text = "+" + this.vipMinuteReward + " " + LocalizationService.Instance.GetTextByKey("time_minutes_long") + " / " + ExtensionMethods.FormatTime(timeUntilNextClaim.Hours, timeUntilNextClaim.Minutes, timeUntilNextClaim.Seconds);
         }
     }
 
@@ -165,37 +165,37 @@ public class DoubleTickets : MonoBehaviour, MissingGemsDialogue.MissingGemsListe
 
     private string GetRemainingTime()
     {
-        DateTime? nullable = GamePreferences.Instance.UserDoubleTicketsTime;
-        if (!nullable.HasValue)
+        DateTime? doubleTicketsEndTime = GamePreferences.Instance.UserDoubleTicketsTime;
+        if (!doubleTicketsEndTime.HasValue)
         {
             return ExtensionMethods.FormatTime(0, 0, 0);
         }
-        DateTime value = nullable.Value;
-        DateTime from = DateTime.UtcNow.Add(new TimeSpan(elapsedHours, elapsedMinutes, elapsedSeconds));
+        DateTime endTime = doubleTicketsEndTime.Value;
+        DateTime now = DateTime.UtcNow.Add(new TimeSpan(elapsedHours, elapsedMinutes, elapsedSeconds));
         // Only the stored end time counts; the slider has nothing to do with how long the boost
         // lasts.
-        TimeSpan span = value.Subtract(from);
-        if (span.TotalSeconds <= 0.0)
+        TimeSpan remaining = endTime.Subtract(now);
+        if (remaining.TotalSeconds <= 0.0)
         {
             // An expired end time is cleared here, so the next purchase starts counting from now
             // and not from the old end time.
             GamePreferences.Instance.UserDoubleTicketsTime = null;
             return ExtensionMethods.FormatTime(0, 0, 0);
         }
-        return ExtensionMethods.FormatTime(span.Hours, span.Minutes, span.Seconds);
+        return ExtensionMethods.FormatTime(remaining.Hours, remaining.Minutes, remaining.Seconds);
     }
 
     public static bool IsTicketDoublerActivated()
     {
-        DateTime? _userDoubleTicketsTime = GamePreferences.Instance.UserDoubleTicketsTime;
-        if (_userDoubleTicketsTime == null)
+        DateTime? doubleTicketsEndTime = GamePreferences.Instance.UserDoubleTicketsTime;
+        if (doubleTicketsEndTime == null)
         {
             return false;
         }
         // Ignores the elapsed test offset, so during testing this can disagree with the countdown
         // on screen.
-        TimeSpan span = _userDoubleTicketsTime.Value.Subtract(DateTime.UtcNow);
-        return span.TotalSeconds > 0;
+        TimeSpan remaining = doubleTicketsEndTime.Value.Subtract(DateTime.UtcNow);
+        return remaining.TotalSeconds > 0;
     }
 
     private void UpdateGemCostColor()
@@ -232,14 +232,13 @@ public class DoubleTickets : MonoBehaviour, MissingGemsDialogue.MissingGemsListe
         // Time is added on top of an end time that is still running; if none is stored, it starts
         // from now. An end time that has passed but not yet been cleared would add to that past
         // time.
-        DateTime? nullable = GamePreferences.Instance.UserDoubleTicketsTime;
-        if (!nullable.HasValue)
+        DateTime? doubleTicketsEndTime = GamePreferences.Instance.UserDoubleTicketsTime;
+        if (!doubleTicketsEndTime.HasValue)
         {
-            nullable = DateTime.UtcNow;
+            doubleTicketsEndTime = DateTime.UtcNow;
         }
-        DateTime value = nullable.Value;
-        DateTime time2 = value.Add(new TimeSpan(0, mins, secs));
-        GamePreferences.Instance.UserDoubleTicketsTime = time2;
+        DateTime endTime = doubleTicketsEndTime.Value;
+        GamePreferences.Instance.UserDoubleTicketsTime = endTime.Add(new TimeSpan(0, mins, secs));
 
         AnalyticsTracker.DoubleTicketsTimeAdded(mins, purchasedForGems, watchedAd, vipPressed);
         AudioController.instance.PurchaseTime();
@@ -262,8 +261,8 @@ public class DoubleTickets : MonoBehaviour, MissingGemsDialogue.MissingGemsListe
         // is still running.
         if (GamePreferences.Instance.UserVip)
         {
-            DateTime? vipWatchedTime = GamePreferences.Instance.UserVipDoubleTicketsTime;
-            if (!vipWatchedTime.HasValue)
+            DateTime? lastClaimTime = GamePreferences.Instance.UserVipDoubleTicketsTime;
+            if (!lastClaimTime.HasValue)
             {
                 OnPurchaseSuccessful(false, false, true, vipMinuteReward, 0);
                 // Stores the claim time after the grant, so that claim starts the next
@@ -272,12 +271,12 @@ public class DoubleTickets : MonoBehaviour, MissingGemsDialogue.MissingGemsListe
                 return;
             }
 
-            DateTime value = vipWatchedTime.Value;
-            TimeSpan span21 = new TimeSpan(this.vipIntervalHours, 0, 0);
-            DateTime d = value.Add(span21);
-            DateTime from = DateTime.UtcNow.Add(new TimeSpan(this.elapsedHours, this.elapsedMinutes, this.elapsedSeconds));
-            TimeSpan span = d.Subtract(from);
-            if (span.TotalSeconds <= 0.0)
+            DateTime claimTime = lastClaimTime.Value;
+            TimeSpan vipInterval = new TimeSpan(this.vipIntervalHours, 0, 0);
+            DateTime nextClaimTime = claimTime.Add(vipInterval);
+            DateTime now = DateTime.UtcNow.Add(new TimeSpan(this.elapsedHours, this.elapsedMinutes, this.elapsedSeconds));
+            TimeSpan timeUntilNextClaim = nextClaimTime.Subtract(now);
+            if (timeUntilNextClaim.TotalSeconds <= 0.0)
             {
                 OnPurchaseSuccessful(false, false, true, vipMinuteReward, 0);
                 GamePreferences.Instance.UserVipDoubleTicketsTime = DateTime.UtcNow;
