@@ -36,17 +36,17 @@ public class BottomSelector : MonoBehaviour, ItemListScrollView.ScrollEventRecie
     private void PopulateItems()
     {
         // Keyed by costume, so a costume that appears twice in the list makes Add throw.
-        Dictionary<PlayerCostumeSetting, bool> dictionary = new Dictionary<PlayerCostumeSetting, bool>();
+        Dictionary<PlayerCostumeSetting, bool> unlockedByCostume = new Dictionary<PlayerCostumeSetting, bool>();
 
         foreach (var costume in PlayerCustomizations.Instance.costumes)
-            dictionary.Add(costume,
-                (GamePreferences.Instance.IsCostumePartUnlocked(costume, ECostumePart.Bottom) || costume._CostumeRarity == 0) &&
+            unlockedByCostume.Add(costume,
+                (GamePreferences.Instance.IsCostumePartUnlocked(costume, ECostumePart.Bottom) || costume._CostumeRarity == ItemRarity.DEFAULT) &&
                 costume._Bottom != null &&
                 costume._Thigh != null &&
                 costume._Shin != null &&
                 costume._Foot != null);
 
-        var orderedDictionary = dictionary.OrderByDescending(item => item.Value);
+        var orderedDictionary = unlockedByCostume.OrderByDescending(item => item.Value);
 
         var unlockedItems = orderedDictionary.Where(item => item.Value.Equals(true));
         var orderByItemCategoryUnlocked = unlockedItems.OrderBy(item => item.Key._CostumeRarity);

@@ -68,51 +68,50 @@ public class ChestDialogueCustomizations : MonoBehaviour
 	/// </summary>
 	private bool IsCustomizationPartAvailable(ItemRarity rarity)
 	{
-		int num = 0;
-		int num2 = 0;
+		int categoryCount = 0;
+		int totalCount = 0;
 		foreach (PlayerCostumeSetting playerCostumeSetting in PlayerCustomizations.Instance.costumes)
 		{
 			if (playerCostumeSetting._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(playerCostumeSetting, ECostumePart.Hat) && playerCostumeSetting._Hat != null)
 			{
-				num++;
+				categoryCount++;
 			}
 			if (playerCostumeSetting._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(playerCostumeSetting, ECostumePart.Head) && playerCostumeSetting._Head != null)
 			{
-				num++;
+				categoryCount++;
 			}
 			// A top counts only when torso, shoulder and both forearms all exist, and a bottom
 			// only when all four leg pieces exist.
 			if (playerCostumeSetting._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(playerCostumeSetting, ECostumePart.Top) && playerCostumeSetting._Torso != null && playerCostumeSetting._Shoulder != null && playerCostumeSetting._ForearmFront != null && playerCostumeSetting._ForearmBack != null)
 			{
-				num++;
+				categoryCount++;
 			}
 			if (playerCostumeSetting._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(playerCostumeSetting, ECostumePart.Bottom) && playerCostumeSetting._Bottom != null && playerCostumeSetting._Thigh != null && playerCostumeSetting._Shin != null && playerCostumeSetting._Foot != null)
 			{
-				num++;
+				categoryCount++;
 			}
 			if (playerCostumeSetting._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(playerCostumeSetting, ECostumePart.Prop) && playerCostumeSetting._Prop != null)
 			{
-				num++;
+				categoryCount++;
 			}
 		}
 		print(string.Concat(new object[]
 		{
-			num,
+			categoryCount,
 			" ",
 			rarity.ToString(),
 			" costume pieces are available to be unlocked"
 		}));
-		// num is a per-category counter that is reset between categories. num2 holds the running
-		// total.
-		num2 += num;
-		num = 0;
+		// categoryCount is reset between categories. totalCount holds the running total.
+		totalCount += categoryCount;
+		categoryCount = 0;
 		foreach (VehiclePaintJobs vehiclePaintJobs in VehicleCustomizations.instance.vehiclePaintJobs)
 		{
 			foreach (VehiclePaintJobSetting vehiclePaintJobSetting in vehiclePaintJobs.paintJobs)
 			{
 				if (vehiclePaintJobSetting._Rarity == rarity && !GamePreferences.Instance.IsVehiclePaintJobUnlocked(vehiclePaintJobSetting._PaintType))
 				{
-					num++;
+					categoryCount++;
 				}
 			}
 		}
@@ -120,38 +119,38 @@ public class ChestDialogueCustomizations : MonoBehaviour
 		// other way round.
 		print(string.Concat(new object[]
 		{
-			num,
+			categoryCount,
 			" ",
 			rarity.ToString(),
 			" wheel parts are available to be unlocked"
 		}));
-		num2 += num;
-		num = 0;
+		totalCount += categoryCount;
+		categoryCount = 0;
 		foreach (VehicleWheels vehicleWheels in VehicleCustomizations.instance.vehicleWheels)
 		{
 			foreach (VehicleWheelSetting vehicleWheelSetting in vehicleWheels.wheels)
 			{
 				if (vehicleWheelSetting._Rarity == rarity && !GamePreferences.Instance.IsVehicleWheelUnlocked(vehicleWheelSetting._WheelType))
 				{
-					num++;
+					categoryCount++;
 				}
 			}
 		}
 		print(string.Concat(new object[]
 		{
-			num,
+			categoryCount,
 			" ",
 			rarity.ToString(),
 			" paint jobs are available to be unlocked"
 		}));
-		num2 += num;
+		totalCount += categoryCount;
 		print(string.Concat(new object[]
 		{
-			num2,
+			totalCount,
 			" ",
 			rarity.ToString(),
 			" in total are available to be unlocked"
 		}));
-		return num2 > 0;
+		return totalCount > 0;
 	}
 }

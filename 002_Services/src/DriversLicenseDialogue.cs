@@ -48,9 +48,9 @@ public class DriversLicenseDialogue : Dialogue
             hintText.text = LocalizationService.Instance.GetTextByKey("enter_name");
             // A first-time player gets a default name with a random number from 100 to 998 (Range
             // on ints excludes the top value), and it is saved at once.
-            string str = LocalizationService.Instance.GetTextByKey("driver_name") + UnityEngine.Random.Range(100, 999);
-            input.text = str;
-            GamePreferences.Instance.UserName = str;
+            string defaultName = LocalizationService.Instance.GetTextByKey("driver_name") + UnityEngine.Random.Range(100, 999);
+            input.text = defaultName;
+            GamePreferences.Instance.UserName = defaultName;
         }
         else
         {
@@ -159,9 +159,9 @@ public class DriversLicenseDialogue : Dialogue
 
             if (DemoLevelManager.Instance != null)
             {
-                var chestOpened = false;
-                var driverLTU = !_initializeDriverName.Equals(input.text);
-                AnalyticsTracker.TutorialDriverslicenseClosed(driverLTU, FacebookManager.instance.IsLoggedIn(), chestOpened);
+                var isGoogleConnected = false;
+                var isNameEntered = !_initializeDriverName.Equals(input.text);
+                AnalyticsTracker.TutorialDriverslicenseClosed(isNameEntered, FacebookManager.instance.IsLoggedIn(), isGoogleConnected);
             }
         }
     }

@@ -200,11 +200,11 @@ public class GameplayStateController : MonoBehaviour
 
 	private void SaveTextureAsImage(Texture2D texture, string fileName)
 	{
-		byte[] array = texture.EncodeToPNG();
+		byte[] pngBytes = texture.EncodeToPNG();
 		// Create truncates an earlier, larger file.
 		FileStream fileStream = File.Open(Application.persistentDataPath + "/" + fileName, FileMode.Create);
 		BinaryWriter binaryWriter = new BinaryWriter(fileStream);
-		binaryWriter.Write(array);
+		binaryWriter.Write(pngBytes);
 		fileStream.Close();
 	}
 
@@ -212,13 +212,13 @@ public class GameplayStateController : MonoBehaviour
 	{
 		// Slot 0 is the captured camera frame at origin; the serialized overlays follow in order,
 		// shifted by one.
-		ScreenCaptureHandler.TextureOverlayData[] array = new ScreenCaptureHandler.TextureOverlayData[this._overlayTextureData.Length + 1];
-		array[0] = new ScreenCaptureHandler.TextureOverlayData(texture, new Vector2(0f, 0f));
-		for (int i = 1; i < array.Length; i++)
+		ScreenCaptureHandler.TextureOverlayData[] overlays = new ScreenCaptureHandler.TextureOverlayData[this._overlayTextureData.Length + 1];
+		overlays[0] = new ScreenCaptureHandler.TextureOverlayData(texture, new Vector2(0f, 0f));
+		for (int i = 1; i < overlays.Length; i++)
 		{
-			array[i] = this._overlayTextureData[i - 1];
+			overlays[i] = this._overlayTextureData[i - 1];
 		}
-		MonoSingleton<ScreenCaptureHandler>.Instance.CameraCaptureOverlayedScreenshotAsTexture(MonoSingletonDestructable<ParallaxCamera>.Instance.GetComponent<Camera>(), MonoSingleton<ScreenshotCameraController>.Instance._ScreenshotWidth, MonoSingleton<ScreenshotCameraController>.Instance._ScreenshotHeight, array, ApplyGameOverScreenShot, true);
+		MonoSingleton<ScreenCaptureHandler>.Instance.CameraCaptureOverlayedScreenshotAsTexture(MonoSingletonDestructable<ParallaxCamera>.Instance.GetComponent<Camera>(), MonoSingleton<ScreenshotCameraController>.Instance._ScreenshotWidth, MonoSingleton<ScreenshotCameraController>.Instance._ScreenshotHeight, overlays, ApplyGameOverScreenShot, true);
 	}
 
 	public void OnPreGameOver()
