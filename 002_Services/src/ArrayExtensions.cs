@@ -18,9 +18,7 @@ public static class ArrayExtensions
             builder.Append("\n}");
         }
 
-        string value = builder.ToString();
-
-        return value;
+        return builder.ToString();
     }
 
     public static string ToElementsString<TArray>(this TArray[] array, int elementsQuantityExtremum)
@@ -42,9 +40,7 @@ public static class ArrayExtensions
             builder.Append("...");
         }
 
-        string value = builder.ToString();
-
-        return value;
+        return builder.ToString();
     }
 
     #endregion Methods

@@ -87,7 +87,7 @@ public class ChestManager : MonoBehaviour
 		// An unknown type falls back to the wooden chest after logging, rather than leaving the
 		// slot without a chest.
 		default:
-			UnityEngine.Debug.Log("Failed to load chest from meta: can't identify the chest type");
+			Debug.Log("Failed to load chest from meta: can't identify the chest type");
 			return this.chest1;
 		}
 	}

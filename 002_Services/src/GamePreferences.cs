@@ -381,7 +381,7 @@ public class GamePreferences
 
     public void SetTickets(int value)
     {
-        _userState.Tickets = _userState.Tickets = value;
+        _userState.Tickets = value;
     }
     #endregion Tickets
 
@@ -472,11 +472,9 @@ public class GamePreferences
     {
         var result = 0;
 
-        var array = Enum.GetValues(typeof(ELevel));
-        foreach (var obj in array)
+        foreach (ELevel level in Enum.GetValues(typeof(ELevel)))
         {
-            var item = (ELevel) obj;
-            result += GetPersonalBestDistance(item);
+            result += GetPersonalBestDistance(level);
         }
 
         return result;

@@ -44,7 +44,7 @@ public partial class GameSparksConnectionVerificationDisplay : DisplaySingleton<
     {
         _processMessageTextField.text = LocalizationService.Instance.GetTextByKey("connecting_to_server");
 
-        while(!global::Services.Authorization.AuthorizationService.Instance.Authenticated)
+        while(!Services.Authorization.AuthorizationService.Instance.Authenticated)
         {
             if(_connectingDotsTextField.text == "...")
             {

@@ -63,8 +63,7 @@ public class MainMenuDisplay : DisplaySingleton<MainMenuDisplay, MainMenuDisplay
 
         CurrentRank = displayData.Rank;
 
-        GameSparksConnectionVerificationDisplay gameSparksConnectionVerificationInstance = GameSparksConnectionVerificationDisplay.Instance;
-        gameSparksConnectionVerificationInstance.LogoFadeIn();
+        GameSparksConnectionVerificationDisplay.Instance.LogoFadeIn();
     }
 
     /// <summary>
@@ -88,8 +87,7 @@ public class MainMenuDisplay : DisplaySingleton<MainMenuDisplay, MainMenuDisplay
 
     private IEnumerator animationDelay(ERank rank, int position)
     {
-        GameSparksConnectionVerificationDisplay gameSparksConnectionVerificationInstance = GameSparksConnectionVerificationDisplay.Instance;
-        gameSparksConnectionVerificationInstance.LogoFadeOut();
+        GameSparksConnectionVerificationDisplay.Instance.LogoFadeOut();
         // Scaled wait for the logo fade-out before the rank is shown.
         yield return new WaitForSeconds(0.34f);
 

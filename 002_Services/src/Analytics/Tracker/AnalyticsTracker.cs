@@ -15,7 +15,7 @@ namespace Analytics.Tracker
 	public static class AnalyticsTracker
 	{
 		private static Amplitude _amplitude;
-		private static Analytics.UserData.AnalyticsUserData _analyticsUserData;
+		private static AnalyticsUserData _analyticsUserData;
 
 		/// <summary>
 		/// This value is passed to Amplitude's init as the project key; events go to whichever
