@@ -15,15 +15,15 @@ namespace Model.User.Parts {
         private List<BestDistanceItem> s = new List<BestDistanceItem>();
 
         public void Initialize() {
-            string s = SecPlayerPrefs.SecurePlayerPrefs.GetString("us.bds");
-            if (!String.IsNullOrEmpty(s)) {
-                JsonUtility.FromJsonOverwrite(s, this);
+            string json = SecPlayerPrefs.SecurePlayerPrefs.GetString("us.bds");
+            if (!String.IsNullOrEmpty(json)) {
+                JsonUtility.FromJsonOverwrite(json, this);
             }
         }
 
         public void Persist() {
-            string s = JsonUtility.ToJson(this);
-            SecPlayerPrefs.SecurePlayerPrefs.SetString("us.bds", s);
+            string json = JsonUtility.ToJson(this);
+            SecPlayerPrefs.SecurePlayerPrefs.SetString("us.bds", json);
         }
 
         public bool NeedUpdateServerModel { get; set; }

@@ -30,8 +30,8 @@ namespace Model.User.Parts {
         /// <summary>
         /// Takes the time already converted to a Unix timestamp, unlike the ChestMeta overload.
         /// </summary>
-        public ChestStateItem(int i, Chest.Type type, Chest.ChestMeta.State state, int time) {
-            this.i = i;
+        public ChestStateItem(int index, Chest.Type type, Chest.ChestMeta.State state, int time) {
+            this.i = index;
             this.t = type;
             this.s = state;
             this.d = time;

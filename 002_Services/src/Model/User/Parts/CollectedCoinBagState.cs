@@ -14,15 +14,15 @@ namespace Model.User.Parts {
         private List<CollectedCoinBagItem> s = new List<CollectedCoinBagItem>();
 
         public void Initialize() {
-            string s = SecPlayerPrefs.SecurePlayerPrefs.GetString("us.cbs");
-            if (!String.IsNullOrEmpty(s)) {
-                JsonUtility.FromJsonOverwrite(s, this);
+            string json = SecPlayerPrefs.SecurePlayerPrefs.GetString("us.cbs");
+            if (!String.IsNullOrEmpty(json)) {
+                JsonUtility.FromJsonOverwrite(json, this);
             }
         }
 
         public void Persist() {
-            string s = JsonUtility.ToJson(this);
-            SecPlayerPrefs.SecurePlayerPrefs.SetString("us.cbs", s);
+            string json = JsonUtility.ToJson(this);
+            SecPlayerPrefs.SecurePlayerPrefs.SetString("us.cbs", json);
         }
 
         public bool NeedUpdateServerModel { get; set; }

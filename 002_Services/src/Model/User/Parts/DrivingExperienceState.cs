@@ -23,11 +23,11 @@ namespace Model.User.Parts {
         private List<DrivingExperienceItem> s = new List<DrivingExperienceItem>();
 
         public void Initialize() {
-            string s = SecPlayerPrefs.SecurePlayerPrefs.GetString("us.des");
-            if (!String.IsNullOrEmpty(s)) {
+            string json = SecPlayerPrefs.SecurePlayerPrefs.GetString("us.des");
+            if (!String.IsNullOrEmpty(json)) {
                 // FromJsonOverwrite fills this existing object, keeping the default empty list
                 // when the key holds no data.
-                JsonUtility.FromJsonOverwrite(s, this); 
+                JsonUtility.FromJsonOverwrite(json, this); 
             }
             // Runs even when nothing was loaded, so the total starts at 0 for an empty list.
             RecalculateTotalExperience();
@@ -41,8 +41,8 @@ namespace Model.User.Parts {
         }
 
         public void Persist() {
-            string s = JsonUtility.ToJson(this);
-            SecPlayerPrefs.SecurePlayerPrefs.SetString("us.des", s);
+            string json = JsonUtility.ToJson(this);
+            SecPlayerPrefs.SecurePlayerPrefs.SetString("us.des", json);
         }
 
         public bool NeedUpdateServerModel { get; set; }

@@ -15,17 +15,17 @@ namespace Model.User.Parts {
         private List<ChestStateItem> s = new List<ChestStateItem>();
         
         public void Initialize() {
-            string s = SecPlayerPrefs.SecurePlayerPrefs.GetString("us.pcs");
-            if (!String.IsNullOrEmpty(s)) {
+            string json = SecPlayerPrefs.SecurePlayerPrefs.GetString("us.pcs");
+            if (!String.IsNullOrEmpty(json)) {
                 // FromJsonOverwrite fills this existing object, keeping the default empty list
                 // when the key holds no data.
-                JsonUtility.FromJsonOverwrite(s, this); 
+                JsonUtility.FromJsonOverwrite(json, this); 
             }
         }
 
         public void Persist() {
-            string s = JsonUtility.ToJson(this);
-            SecPlayerPrefs.SecurePlayerPrefs.SetString("us.pcs", s);
+            string json = JsonUtility.ToJson(this);
+            SecPlayerPrefs.SecurePlayerPrefs.SetString("us.pcs", json);
         }
 
         public bool NeedUpdateServerModel { get; set; }

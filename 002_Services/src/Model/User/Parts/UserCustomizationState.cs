@@ -9,8 +9,7 @@ namespace Model.User.Parts {
     public class UserCustomizationState : IUserStatePart {
         
         /// <summary>
-        /// Must name the same value as the fallback 7 that Initialize uses, or reset and first-run
-        /// costumes will differ.
+        /// Also the fallback that Initialize uses, so reset and first-run costumes are the same.
         /// </summary>
         private const ECostumeType DEFAULT_COSTUME = ECostumeType.DefaultMale;
         
@@ -115,20 +114,20 @@ namespace Model.User.Parts {
         /// <summary>
         /// Resets the slot only while this VIP piece is worn; a different selection is left alone.
         /// </summary>
-        public void DeselectVipPart(ECostumeType vipCostumeCostumeType, ECostumePart part) {
-            if (GetSelectedCostumePart(part) == vipCostumeCostumeType) {
+        public void DeselectVipPart(ECostumeType vipCostumeType, ECostumePart part) {
+            if (GetSelectedCostumePart(part) == vipCostumeType) {
                 SetSelectedCostumePart(DEFAULT_COSTUME, part);
             }
         }
 
         public void Initialize() {
             // Reads straight into the fields, not the properties, so loading neither writes
-            // storage nor flags for sync. A missing key yields 7, the default costume.
-            _costumeHat = (ECostumeType) (SecPlayerPrefs.SecurePlayerPrefs.GetInt("us.cmha", 7));
-            _costumeHead = (ECostumeType) (SecPlayerPrefs.SecurePlayerPrefs.GetInt("us.cmhd", 7));
-            _costumeTop = (ECostumeType) (SecPlayerPrefs.SecurePlayerPrefs.GetInt("us.cmt", 7));
-            _costumeBottom = (ECostumeType) (SecPlayerPrefs.SecurePlayerPrefs.GetInt("us.cmb", 7));
-            _costumeProp = (ECostumeType) (SecPlayerPrefs.SecurePlayerPrefs.GetInt("us.cmp", 7));
+            // storage nor flags for sync. A missing key yields the default costume.
+            _costumeHat = (ECostumeType) (SecPlayerPrefs.SecurePlayerPrefs.GetInt("us.cmha", (int) DEFAULT_COSTUME));
+            _costumeHead = (ECostumeType) (SecPlayerPrefs.SecurePlayerPrefs.GetInt("us.cmhd", (int) DEFAULT_COSTUME));
+            _costumeTop = (ECostumeType) (SecPlayerPrefs.SecurePlayerPrefs.GetInt("us.cmt", (int) DEFAULT_COSTUME));
+            _costumeBottom = (ECostumeType) (SecPlayerPrefs.SecurePlayerPrefs.GetInt("us.cmb", (int) DEFAULT_COSTUME));
+            _costumeProp = (ECostumeType) (SecPlayerPrefs.SecurePlayerPrefs.GetInt("us.cmp", (int) DEFAULT_COSTUME));
         }
         /// <summary>
         /// Writes all five slots; the property setters already save single changes.

@@ -33,9 +33,9 @@ namespace Model.User.Parts {
         private MultipleWordsFlags cp = new MultipleWordsFlags();
 
         public void Initialize() {
-            string s = SecPlayerPrefs.SecurePlayerPrefs.GetString("us.uls");
-            if (!String.IsNullOrEmpty(s)) {
-                JsonUtility.FromJsonOverwrite(s, this);
+            string json = SecPlayerPrefs.SecurePlayerPrefs.GetString("us.uls");
+            if (!String.IsNullOrEmpty(json)) {
+                JsonUtility.FromJsonOverwrite(json, this);
             }
             // Bound after the load, which may have replaced the flag sets.
             foreach (var flags in new[] {p, w, ch, chd, ct, cb, cp}) {
@@ -44,8 +44,8 @@ namespace Model.User.Parts {
         }
 
         public void Persist() {
-            string s = JsonUtility.ToJson(this);
-            SecPlayerPrefs.SecurePlayerPrefs.SetString("us.uls", s);
+            string json = JsonUtility.ToJson(this);
+            SecPlayerPrefs.SecurePlayerPrefs.SetString("us.uls", json);
         }
 
         public bool NeedUpdateServerModel { get; set; }

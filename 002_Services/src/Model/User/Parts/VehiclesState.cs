@@ -16,15 +16,15 @@ namespace Model.User.Parts {
         private List<VehicleItem> s = new List<VehicleItem>();
 
         public void Initialize() {
-            string s = SecPlayerPrefs.SecurePlayerPrefs.GetString("us.vs");
-            if (!String.IsNullOrEmpty(s)) {
-                JsonUtility.FromJsonOverwrite(s, this);
+            string json = SecPlayerPrefs.SecurePlayerPrefs.GetString("us.vs");
+            if (!String.IsNullOrEmpty(json)) {
+                JsonUtility.FromJsonOverwrite(json, this);
             }
         }
 
         public void Persist() {
-            string s = JsonUtility.ToJson(this);
-            SecPlayerPrefs.SecurePlayerPrefs.SetString("us.vs", s);
+            string json = JsonUtility.ToJson(this);
+            SecPlayerPrefs.SecurePlayerPrefs.SetString("us.vs", json);
         }
 
         public bool NeedUpdateServerModel { get; set; }
