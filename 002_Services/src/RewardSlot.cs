@@ -129,7 +129,7 @@ public class RewardSlot : MonoBehaviour
                 break;
             default:
                 // HAT to PROP are declared in the order of ECostumePart.
-                GamePreferences.Instance.SetCostumePartUnlocked(_customization.costume.CostumeType, (ECostumePart)(int)_customization.rewardType);
+                GamePreferences.Instance.SetCostumePartUnlocked(_customization.costume.CostumeType, (ECostumePart)_customization.rewardType);
                 break;
         }
     }

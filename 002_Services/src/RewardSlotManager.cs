@@ -282,9 +282,9 @@ public class RewardSlotManager : MonoBehaviour
         print(itemCount + " " + rarity.ToString() + " wheel parts are available to be unlocked");
         totalCount += itemCount;
         itemCount = 0;
-        foreach (VehicleWheels wheelPartz in VehicleCustomizations.instance.vehicleWheels)
+        foreach (VehicleWheels vehicleWheels in VehicleCustomizations.instance.vehicleWheels)
         {
-            foreach (VehicleWheelSetting wheelSetting in wheelPartz.wheels)
+            foreach (VehicleWheelSetting wheelSetting in vehicleWheels.wheels)
             {
                 if (wheelSetting._Rarity == rarity && !GamePreferences.Instance.IsVehicleWheelUnlocked(wheelSetting._WheelType))
                 {
@@ -530,15 +530,15 @@ public class RewardSlotManager : MonoBehaviour
                     // filled whenever any item of its rarity can still be given.
                     if (revealScreen.index == -1)
                     {
-                        RewardCustomization.CustomizationRewardMeta customizationReward0 = GetCustomizationReward(slotMeta);
-                        if (customizationReward0 != null)
+                        RewardCustomization.CustomizationRewardMeta customizationReward = GetCustomizationReward(slotMeta);
+                        if (customizationReward != null)
                         {
                             // Recording the pick before the next slot is set up keeps
                             // GetPossibleCostumeRewards and GetPossibleVehicleRewards from
                             // offering the same item twice in one chest.
-                            takenRewards.Add(customizationReward0);
-                            rewardSlot.RevealCustomizationReward(chest, customizationReward0);
-                            print("REWARD (PAID): Picked reward type " + customizationReward0.rewardType.ToString());
+                            takenRewards.Add(customizationReward);
+                            rewardSlot.RevealCustomizationReward(chest, customizationReward);
+                            print("REWARD (PAID): Picked reward type " + customizationReward.rewardType.ToString());
                         }
                         else
                         {
@@ -559,21 +559,21 @@ public class RewardSlotManager : MonoBehaviour
                             // Initialize, so it carries over between openings on this component.
                             if(_demoItemCounter == 0)
                             {
-                                RewardCustomization.CustomizationRewardMeta reward1 = GetDemoLevelItems(meta, 0);
-                                if (reward1 != null)
+                                RewardCustomization.CustomizationRewardMeta vehicleReward = GetDemoLevelItems(meta, 0);
+                                if (vehicleReward != null)
                                 {
-                                    takenRewards.Add(reward1);
-                                    rewardSlot.RevealCustomizationReward(chest, reward1);
+                                    takenRewards.Add(vehicleReward);
+                                    rewardSlot.RevealCustomizationReward(chest, vehicleReward);
                                 }
                                 _demoItemCounter++;
                             }
                             else
                             {
-                                RewardCustomization.CustomizationRewardMeta reward2 = GetDemoLevelItems(meta, 1);
-                                if (reward2 != null)
+                                RewardCustomization.CustomizationRewardMeta costumeReward = GetDemoLevelItems(meta, 1);
+                                if (costumeReward != null)
                                 {
-                                    takenRewards.Add(reward2);
-                                    rewardSlot.RevealCustomizationReward(chest, reward2);
+                                    takenRewards.Add(costumeReward);
+                                    rewardSlot.RevealCustomizationReward(chest, costumeReward);
                                 }
                             }
                         }
@@ -609,22 +609,22 @@ public class RewardSlotManager : MonoBehaviour
     /// Type 1 draws from costume items. Any other value draws from vehicle items, preferring Jeep
     /// items when any exist. Returns null when nothing is left.
     /// </summary>
-    RewardCustomization.CustomizationRewardMeta GetDemoLevelItems(SlotMeta slotMEta, int type)
+    RewardCustomization.CustomizationRewardMeta GetDemoLevelItems(SlotMeta slotMeta, int type)
     {
         List<RewardCustomization.CustomizationRewardMeta> possibleRewards;
         if (type == 1)
         {
-            possibleRewards = GetPossibleCostumeRewards(slotMEta.rarity);
+            possibleRewards = GetPossibleCostumeRewards(slotMeta.rarity);
         }
         else
         {
-            possibleRewards = GetPossibleVehicleRewards(slotMEta.rarity);
+            possibleRewards = GetPossibleVehicleRewards(slotMeta.rarity);
             List<RewardCustomization.CustomizationRewardMeta> jeepRewards = new List<RewardCustomization.CustomizationRewardMeta>();
-            foreach (RewardCustomization.CustomizationRewardMeta rwards in possibleRewards)
+            foreach (RewardCustomization.CustomizationRewardMeta vehicleReward in possibleRewards)
             {
-                if (rwards.vehicleId == EVehicleType.Jeep)
+                if (vehicleReward.vehicleId == EVehicleType.Jeep)
                 {
-                    jeepRewards.Add(rwards);
+                    jeepRewards.Add(vehicleReward);
                 }
             }
             // With no Jeep item available, this falls through to a random pick from all vehicle
@@ -717,13 +717,13 @@ public class RewardSlotManager : MonoBehaviour
                 }
             }
         }
-        foreach (VehicleWheels wheelPartz in VehicleCustomizations.instance.vehicleWheels)
+        foreach (VehicleWheels vehicleWheels in VehicleCustomizations.instance.vehicleWheels)
         {
-            foreach (VehicleWheelSetting wheelSetting in wheelPartz.wheels)
+            foreach (VehicleWheelSetting wheelSetting in vehicleWheels.wheels)
             {
                 if (wheelSetting._Rarity == rarity && !GamePreferences.Instance.IsVehicleWheelUnlocked(wheelSetting._WheelType) && !HasWheelRewardBeenTaken(wheelSetting._WheelType))
                 {
-                    possibleRewards.Add(new RewardCustomization.CustomizationRewardMeta(RewardCustomization.CustomizationRewardMeta.RewardType.WHEEL, wheelSetting, wheelPartz.GetComponent<VehicleUpgradeManager>().VehicleType));
+                    possibleRewards.Add(new RewardCustomization.CustomizationRewardMeta(RewardCustomization.CustomizationRewardMeta.RewardType.WHEEL, wheelSetting, vehicleWheels.GetComponent<VehicleUpgradeManager>().VehicleType));
                 }
             }
         }
@@ -733,13 +733,13 @@ public class RewardSlotManager : MonoBehaviour
     /// <summary>
     /// Matches on paint type only, across all vehicles.
     /// </summary>
-    bool HasPaintJobRewardBeenTaken(EPaintJobType tag)
+    bool HasPaintJobRewardBeenTaken(EPaintJobType paintType)
     {
         foreach (RewardCustomization.CustomizationRewardMeta meta in takenRewards)
         {
             if (meta.rewardType == RewardCustomization.CustomizationRewardMeta.RewardType.PAINT_JOB)
             {
-                if (meta.paintJob._PaintType == tag)
+                if (meta.paintJob._PaintType == paintType)
                 {
                     return true;
                 }
@@ -753,13 +753,13 @@ public class RewardSlotManager : MonoBehaviour
     /// <summary>
     /// Matches on wheel type only, across all vehicles.
     /// </summary>
-    bool HasWheelRewardBeenTaken(EWheelType tag)
+    bool HasWheelRewardBeenTaken(EWheelType wheelType)
     {
         foreach (RewardCustomization.CustomizationRewardMeta meta in takenRewards)
         {
             if (meta.rewardType == RewardCustomization.CustomizationRewardMeta.RewardType.WHEEL)
             {
-                if (meta.wheel._WheelType == tag)
+                if (meta.wheel._WheelType == wheelType)
                 {
                     return true;
                 }
@@ -773,7 +773,7 @@ public class RewardSlotManager : MonoBehaviour
     /// chest's taken list. Any other reward type counts as taken, so it is never offered as a
     /// costume part.
     /// </summary>
-    bool HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType rewardType, ECostumeType tag)
+    bool HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType rewardType, ECostumeType costumeType)
     {
         switch (rewardType)
         {
@@ -783,7 +783,7 @@ public class RewardSlotManager : MonoBehaviour
                     {
                         if (meta.rewardType == rewardType)
                         {
-                            if (meta.costume.CostumeType.Equals(tag))
+                            if (meta.costume.CostumeType.Equals(costumeType))
                             {
                                 return true;
                             }
@@ -797,7 +797,7 @@ public class RewardSlotManager : MonoBehaviour
                     {
                         if (meta.rewardType == rewardType)
                         {
-                            if (meta.costume.CostumeType.Equals(tag))
+                            if (meta.costume.CostumeType.Equals(costumeType))
                             {
                                 return true;
                             }
@@ -811,7 +811,7 @@ public class RewardSlotManager : MonoBehaviour
                     {
                         if (meta.rewardType == rewardType)
                         {
-                            if (meta.costume.CostumeType.Equals(tag))
+                            if (meta.costume.CostumeType.Equals(costumeType))
                             {
                                 return true;
                             }
@@ -825,7 +825,7 @@ public class RewardSlotManager : MonoBehaviour
                     {
                         if (meta.rewardType == rewardType)
                         {
-                            if (meta.costume.CostumeType.Equals(tag))
+                            if (meta.costume.CostumeType.Equals(costumeType))
                             {
                                 return true;
                             }
@@ -839,7 +839,7 @@ public class RewardSlotManager : MonoBehaviour
                     {
                         if (meta.rewardType == rewardType)
                         {
-                            if (meta.costume.CostumeType.Equals(tag))
+                            if (meta.costume.CostumeType.Equals(costumeType))
                             {
                                 return true;
                             }
